@@ -193,7 +193,7 @@ public class GameScene : MonoBehaviour
         UIManager.CheckButtonTouch(0);
         // A touch that begins this frame only plays the press sound and returns. The action fires
         // on release, in a later frame.
-        if (Controller.GetTouchState(0) == ControllerState.Began)
+        if (Controller.GetTouchState(0) == ControllerState.Down)
         {
             if (UIManager.GetDownedButton(0))
                 Audio.PlayEffect((int)EffectSoundIndex.Down);
@@ -1028,7 +1028,7 @@ public class GameScene : MonoBehaviour
     {
         Controller.GetTouchControl(0);
         UIManager.CheckButtonTouch(0);
-        if (Controller.GetTouchState(0) == ControllerState.Began)
+        if (Controller.GetTouchState(0) == ControllerState.Down)
         {
             UIEntity entity1 = UIManager.GetDownedButton(0);
             if (null != entity1)
@@ -1078,7 +1078,7 @@ public class GameScene : MonoBehaviour
 
         switch (Controller.GetTouchState(0))
         {
-            case ControllerState.Began:
+            case ControllerState.Down:
                 for (Brick brick = Brick.BeginBrick; brick; brick = brick._LowerBrick)
                 {
                     // A touch can grab only a brick that is not already sliding, and only one
@@ -1104,7 +1104,7 @@ public class GameScene : MonoBehaviour
                 }
                 break;
 
-            case ControllerState.Moved:
+            case ControllerState.Move:
                 if (!_selectBrick || _selectBrick._State != BrickState.Hold)
                     break;
 
@@ -1130,7 +1130,7 @@ public class GameScene : MonoBehaviour
                 }
                 break;
 
-            case ControllerState.Ended:
+            case ControllerState.Up:
                 _touchPoint.SizeDown();
 
                 // The touch marker shrinks on every release, even when no brick was held.
@@ -1140,7 +1140,7 @@ public class GameScene : MonoBehaviour
                 CheckBrick();
                 break;
 
-            case ControllerState.Canceled:
+            case ControllerState.None:
                 if (!_selectBrick || _selectBrick._State != BrickState.Hold)
                     break;
 
@@ -1442,7 +1442,7 @@ public class GameScene : MonoBehaviour
     {
         Controller.GetTouchControl(0);
         UIManager.CheckButtonTouch(0);
-        if (Controller.GetTouchState(0) == ControllerState.Began)
+        if (Controller.GetTouchState(0) == ControllerState.Down)
         {
             UIEntity entity1 = UIManager.GetDownedButton(0);
             if (null == entity1)
@@ -1612,7 +1612,7 @@ public class GameScene : MonoBehaviour
         for (uint i = 1; i < brickIndex; i++)
             brick = brick._LowerBrick;
 
-        if (brick._State == BrickState.Default)
+        if (brick._State == BrickState.None)
         {
             PushColourIndex(brick._UsingColourIndex);
 
@@ -2170,8 +2170,8 @@ public class GameScene : MonoBehaviour
         UIAnimation fadeOutAnimation = UIManager.CreateUIAnimation(coverImage, "fade_out");
         fadeOutAnimation.Alpha.AddFrame(0.5f, 1, 0, 0);
         fadeOutAnimation.Alpha.AddFrame(1.5f, 0, 0, 0);
-        fadeOutAnimation._WhenDoneType = UI_WHENDONE_TYPE.DISAPPEAR;
-        fadeOutAnimation.Play(UI_PLAYBACK_TYPE.ONCE, 0);
+        fadeOutAnimation._WhenDoneType = UI_WHENDONE_TYPE.DeactiveEntity;
+        fadeOutAnimation.Play(UI_PLAYBACK_TYPE.Play, 0);
 
         UIImage loadingImage = UIManager.CreateEntity<UIImage>(coverImage, "loading_image");
         loadingImage._Size = new Vector3(158, 30);
@@ -2189,7 +2189,7 @@ public class GameScene : MonoBehaviour
         #endregion
 
         _menuUIPin = UIManager.CreateEntity<UIPin>(null, "menu_ui_pin");
-        _menuUIPin._Pivot = UI_PIVOT.TOP;
+        _menuUIPin._Pivot = UI_PIVOT.Top;
         _menuUIPin._Position.z = -1.5f;
         _menuUIPin._IsScreenBasePosition = true;
 
@@ -2205,17 +2205,17 @@ public class GameScene : MonoBehaviour
         menuBoard._IsScreenBasePosition = true;
 
         UIImage menuBoardTopImage = UIManager.CopyEntity<UIImage>(menuBoard, "menu_board_top_image");
-        menuBoardTopImage._Pivot = UI_PIVOT.BOTTOM;
+        menuBoardTopImage._Pivot = UI_PIVOT.Bottom;
         menuBoardTopImage._Texture = "menu_board_top";
         menuBoardTopImage._Size = new Vector2(UIVariable._DefaultScreenWidth * 3, 50);
         #endregion
 
         #region Main Menu UI
         _mainMenuPin = UIManager.CreateEntity<UIPin>(_menuUIPin, "main_menu_pin");
-        _mainMenuPin._Pivot = UI_PIVOT.CENTRE;
+        _mainMenuPin._Pivot = UI_PIVOT.Centre;
 
         _titleImage = UIManager.CreateEntity<UIImage>(_mainMenuPin, "title_image");
-        _titleImage._Pivot = UI_PIVOT.CENTRE;
+        _titleImage._Pivot = UI_PIVOT.Centre;
         _titleImage._Position = new Vector3(0, UIVariable._DefaultScreenHeight * 0.325f);
         _titleImage._Size = new Vector2(623, 142);
         _titleImage._Texture = "title";
@@ -2225,7 +2225,7 @@ public class GameScene : MonoBehaviour
 
         #region Main Menu Buttons
         _gameStartButton = UIManager.CreateEntity<UIBoard>(_mainMenuPin, "game_start_button");
-        _gameStartButton._Pivot = UI_PIVOT.RIGHT;
+        _gameStartButton._Pivot = UI_PIVOT.Right;
         _gameStartButton._Size = new Vector2(UIVariable._DefaultScreenWidth * 0.65f, 90);
         _gameStartButton._Position = new Vector3(UIVariable._DefaultScreenWidth * 0.5f, 50);
         _gameStartButton._IsButton = true;
@@ -2249,7 +2249,7 @@ public class GameScene : MonoBehaviour
 
         UIShadowText startText = UIManager.CreateEntity<UIShadowText>(_gameStartButton, "game_start_text");
         startText._Position.x = UIVariable._DefaultScreenWidth * 0.275f;
-        startText._Pivot = UI_PIVOT.RIGHT;
+        startText._Pivot = UI_PIVOT.Right;
         startText._Size.x = 48;
         startText._Text = Locale.GetString((int)StringIndex.GameStart);
 
@@ -2276,7 +2276,7 @@ public class GameScene : MonoBehaviour
 
         #region Under Left Text
         UIPin bottomLeftPin = UIManager.CreateEntity<UIPin>(_mainMenuPin, "bottom_left_pin");
-        bottomLeftPin._Pivot = UI_PIVOT.BOTTOM_LEFT;
+        bottomLeftPin._Pivot = UI_PIVOT.BottomLeft;
 
         UIShadowText version = UIManager.CreateEntity<UIShadowText>(bottomLeftPin, "version_text");
         version._Position = new Vector3(20, 20);
@@ -2290,7 +2290,7 @@ public class GameScene : MonoBehaviour
         _selectMenuPin.SetActive(false);
 
         _selectMenuBackButton = UIManager.CreateEntity<UIBoard>(_selectMenuPin, "select_menu_back_button");
-        _selectMenuBackButton._Pivot = UI_PIVOT.RIGHT;
+        _selectMenuBackButton._Pivot = UI_PIVOT.Right;
         _selectMenuBackButton._Size = new Vector2(UIVariable._DefaultScreenWidth * 0.5f, 90);
         _selectMenuBackButton._Position = new Vector3(UIVariable._DefaultScreenWidth * 0.5f, UIVariable._DefaultScreenHeight * 0.25f);
         _selectMenuBackButton._IsButton = true;
@@ -2317,7 +2317,7 @@ public class GameScene : MonoBehaviour
         _hardcoreModeButton._Position.y = _blackAndWhiteModeButton._Position.y - 100;
 
         UIShadowText selectMenuBackText = UIManager.CreateEntity<UIShadowText>(_selectMenuBackButton, "select_menu_back_text");
-        selectMenuBackText._Pivot = UI_PIVOT.RIGHT;
+        selectMenuBackText._Pivot = UI_PIVOT.Right;
         selectMenuBackText._Position.x = UIVariable._DefaultScreenWidth * 0.2f;
         selectMenuBackText._Size.x = 48;
         selectMenuBackText._Text = Locale.GetString((int)StringIndex.Back);
@@ -2351,12 +2351,12 @@ public class GameScene : MonoBehaviour
 
         #region How To Play UI
         _howToPlayMenuPin = UIManager.CopyEntity<UIPin>(_mainMenuPin, "how_to_play_menu_pin");
-        _howToPlayMenuPin._Pivot = UI_PIVOT.TOP;
+        _howToPlayMenuPin._Pivot = UI_PIVOT.Top;
         _howToPlayMenuPin._Position = new Vector3(-(UIVariable._DefaultScreenWidth), -_advertViewHeight);
         _howToPlayMenuPin._IsScreenBasePosition = true;
 
         _howToPlayBackButton = UIManager.CreateEntity<UIImage>(_howToPlayMenuPin, "how_to_play_button");
-        _howToPlayBackButton._Pivot = UI_PIVOT.TOP;
+        _howToPlayBackButton._Pivot = UI_PIVOT.Top;
         _howToPlayBackButton._Position.z = 0.1f;
         _howToPlayBackButton._Texture = "how_to_play";
         _howToPlayBackButton._Size = new Vector2(640, 1036);
@@ -2375,24 +2375,24 @@ public class GameScene : MonoBehaviour
         _howToPlayArrowImage._Angles.z = 180;
 
         UIShadowText howToPlayTimeTitleText = UIManager.CreateEntity<UIShadowText>(_howToPlayMenuPin, "time_title_text");
-        howToPlayTimeTitleText._Pivot = UI_PIVOT.TOP_LEFT;
+        howToPlayTimeTitleText._Pivot = UI_PIVOT.TopLeft;
         howToPlayTimeTitleText._Position = new Vector3(-90, -10);
         howToPlayTimeTitleText._Text = Locale.GetString((int)StringIndex.Time);
         howToPlayTimeTitleText._Size.x = 20;
         howToPlayTimeTitleText._Colour = Color.black;
         UIShadowText howToPlayScoreTitleText = UIManager.CopyEntity<UIShadowText>(howToPlayTimeTitleText, "score_title_text");
-        howToPlayScoreTitleText._Pivot = UI_PIVOT.BOTTOM_RIGHT;
+        howToPlayScoreTitleText._Pivot = UI_PIVOT.BottomRight;
         howToPlayScoreTitleText._Position = new Vector3(90, howToPlayTimeTitleText._Position.y - 165);
         howToPlayScoreTitleText._Text = Locale.GetString((int)StringIndex.Score);
 
         _howToPlayDescriptionText = UIManager.CreateEntity<UIShadowText>(_howToPlayMenuPin, "how_to_play_description_text");
-        _howToPlayDescriptionText._Pivot = UI_PIVOT.LEFT;
+        _howToPlayDescriptionText._Pivot = UI_PIVOT.Left;
         _howToPlayDescriptionText._Size.x = 30;
         _howToPlayDescriptionText._Colour = Color.white;
         _howToPlayDescriptionText._Text = Locale.GetString((int)StringIndex.HowToPlay0);
         _howToPlayDescriptionText._Position = new Vector3(-300, -810);
         _howToPlayDescriptionText2 = UIManager.CopyEntity<UIShadowText>(_howToPlayDescriptionText, "how_to_play_description_text");
-        _howToPlayDescriptionText2._Pivot = UI_PIVOT.RIGHT;
+        _howToPlayDescriptionText2._Pivot = UI_PIVOT.Right;
         _howToPlayDescriptionText2._Alignment = TextAlignment.Right;
         _howToPlayDescriptionText2._Text = Locale.GetString((int)StringIndex.HowToPlay1);
         _howToPlayDescriptionText2._Position = new Vector3(300, -410);
@@ -2404,7 +2404,7 @@ public class GameScene : MonoBehaviour
         optionMenuPin._IsScreenBasePosition = true;
 
         _optionMenuBackButton = UIManager.CreateEntity<UIBoard>(optionMenuPin, "option_back_button");
-        _optionMenuBackButton._Pivot = UI_PIVOT.RIGHT;
+        _optionMenuBackButton._Pivot = UI_PIVOT.Right;
         _optionMenuBackButton._Size = new Vector2(UIVariable._DefaultScreenWidth * 0.5f, 90);
         _optionMenuBackButton._Position = new Vector3(_optionMenuBackButton._Size.x, UIVariable._DefaultScreenHeight * 0.25f);
         _optionMenuBackButton._IsButton = true;
@@ -2427,7 +2427,7 @@ public class GameScene : MonoBehaviour
         _sampleChangeDownButton._Position.y = _sampleChangeUpButton._Position.y - 100;
 
         UIShadowText optionMenuBackText = UIManager.CreateEntity<UIShadowText>(_optionMenuBackButton, "option_menu_back_text");
-        optionMenuBackText._Pivot = UI_PIVOT.RIGHT;
+        optionMenuBackText._Pivot = UI_PIVOT.Right;
         optionMenuBackText._Position.x = UIVariable._DefaultScreenWidth * 0.2f;
         optionMenuBackText._Size.x = 50;
         optionMenuBackText._Text = Locale.GetString((int)StringIndex.Back);
@@ -2474,7 +2474,7 @@ public class GameScene : MonoBehaviour
         for (uint i = 0; i < 10; i++)
         {
             _colourSampleImages[i] = UIManager.CreateEntity<UIImage>(optionMenuPin, String.Format("colour_sample_image_{0}", i));
-            _colourSampleImages[i]._Pivot = UI_PIVOT.LEFT;
+            _colourSampleImages[i]._Pivot = UI_PIVOT.Left;
             _colourSampleImages[i]._Texture = "colour_sample";
             _colourSampleImages[i]._Size = new Vector2(92, 100);
             _colourSampleImages[i]._IsUseAlpha = true;
@@ -2498,7 +2498,7 @@ public class GameScene : MonoBehaviour
         creditMenuPin._IsScreenBasePosition = true;
 
         _creditMenuBackButton = UIManager.CreateEntity<UIBoard>(creditMenuPin, "credit_menu_back_button");
-        _creditMenuBackButton._Pivot = UI_PIVOT.RIGHT;
+        _creditMenuBackButton._Pivot = UI_PIVOT.Right;
         _creditMenuBackButton._Size = new Vector2(UIVariable._DefaultScreenWidth * 0.5f, 90);
         _creditMenuBackButton._Position = new Vector3(UIVariable._DefaultScreenWidth * 0.5f, UIVariable._DefaultScreenHeight * 0.25f);
         _creditMenuBackButton._IsButton = true;
@@ -2524,13 +2524,13 @@ public class GameScene : MonoBehaviour
         _castleDuckButton._Texture = "castle_duck";
 
         UIShadowText creditMenuBackText = UIManager.CreateEntity<UIShadowText>(_creditMenuBackButton, "credit_menu_back_text");
-        creditMenuBackText._Pivot = UI_PIVOT.RIGHT;
+        creditMenuBackText._Pivot = UI_PIVOT.Right;
         creditMenuBackText._Position.x = UIVariable._DefaultScreenWidth * 0.2f;
         creditMenuBackText._Size.x = 50;
         creditMenuBackText._Text = Locale.GetString((int)StringIndex.Back);
 
         UIShadowText creditsListText = UIManager.CopyEntity<UIShadowText>(creditMenuBackText, "credits_list_text");
-        creditsListText._Pivot = UI_PIVOT.TOP_RIGHT;
+        creditsListText._Pivot = UI_PIVOT.TopRight;
         creditsListText._Position.y = -125;
         creditsListText._Text = Locale.GetString((int)StringIndex.CreditText);
         creditsListText._Alignment = TextAlignment.Right;
@@ -2540,7 +2540,7 @@ public class GameScene : MonoBehaviour
     private void CreateReadyUI()
     {
         _readyUIPin = UIManager.CreateEntity<UIPin>(null, "ready_ui_pin");
-        _readyUIPin._Pivot = UI_PIVOT.CENTRE;
+        _readyUIPin._Pivot = UI_PIVOT.Centre;
         _readyUIPin._Position.z = -0.5f;
         _readyUIPin._Colour.a = 0;
         _readyUIPin.SetActive(false);
@@ -2579,23 +2579,23 @@ public class GameScene : MonoBehaviour
     private void CreatePlayUI()
     {
         UIPin playUIPin = UIManager.CreateEntity<UIPin>(null, "play_ui_pin");
-        playUIPin._Pivot = UI_PIVOT.TOP;
+        playUIPin._Pivot = UI_PIVOT.Top;
 
         UIPin gameBottomLeftPin = UIManager.CreateEntity<UIPin>(playUIPin, "game_bottom_left_pin");
-        gameBottomLeftPin._Pivot = UI_PIVOT.BOTTOM_LEFT;
+        gameBottomLeftPin._Pivot = UI_PIVOT.BottomLeft;
 
         _gameViewPin = UIManager.CreateEntity<UIPin>(playUIPin, "game_view_pin");
         _gameViewPin._Position = new Vector3(0, -_advertViewHeight);
 
         UIPin gameTopLeftPin = UIManager.CreateEntity<UIPin>(_gameViewPin, "game_top_left_pin");
         UIPin gameTopRightPin = UIManager.CreateEntity<UIPin>(_gameViewPin, "game_top_right_pin");
-        gameTopLeftPin._Pivot = UI_PIVOT.TOP_LEFT;
-        gameTopRightPin._Pivot = UI_PIVOT.TOP_RIGHT;
+        gameTopLeftPin._Pivot = UI_PIVOT.TopLeft;
+        gameTopRightPin._Pivot = UI_PIVOT.TopRight;
         
         #region DashBoard
         UIImage advertBannerBackImage = UIManager.CreateEntity<UIImage>(_gameViewPin, "advert_banner_back_image");
         advertBannerBackImage._Position.z = 0.2f;
-        advertBannerBackImage._Pivot = UI_PIVOT.BOTTOM;
+        advertBannerBackImage._Pivot = UI_PIVOT.Bottom;
         advertBannerBackImage._Size = new Vector2(UIVariable._DefaultScreenWidth * 2, UIVariable._DefaultScreenHeight * 0.25f);
         advertBannerBackImage._Colour = UIVariable._DefaultUICameraBackgroundColour;
         advertBannerBackImage._IsAutoUpdate = false;
@@ -2625,7 +2625,7 @@ public class GameScene : MonoBehaviour
         dashBoardShadowImage._IsUseAlpha = true;
 
         _pauseButton = UIManager.CreateEntity<UIBoard>(dashBoardBackImage, "pause_button");
-        _pauseButton._Pivot = UI_PIVOT.CENTRE;
+        _pauseButton._Pivot = UI_PIVOT.Centre;
         _pauseButton._Position.z = -0.2f;
         _pauseButton._Size = dashBoardBackImage._Size;
         _pauseButton._IsAutoUpdate = false;
@@ -2643,12 +2643,12 @@ public class GameScene : MonoBehaviour
 
         _rightIndicatorImage = UIManager.CopyEntity<UIImage>(_leftIndicatorImage, "right_indicator_image");
         _rightIndicatorImage._Position.x = _rightIndicatorImage._Size.x;
-        _rightIndicatorImage._Pivot = UI_PIVOT.TOP_RIGHT;
+        _rightIndicatorImage._Pivot = UI_PIVOT.TopRight;
         _rightIndicatorImage._Texture = "right_indicator";
         _rightIndicatorImage.SetParent(gameTopRightPin);
 
         _leftDirectionImage = UIManager.CreateEntity<UIImage>(_leftIndicatorImage, "left_direction_image");
-        _leftDirectionImage._Pivot = UI_PIVOT.CENTRE;
+        _leftDirectionImage._Pivot = UI_PIVOT.Centre;
         _leftDirectionImage._Position = new Vector3(60, 0, -0.05f);
         _leftDirectionImage._Size = new Vector2(64, 64);
         _leftDirectionImage._Texture = "direction";
@@ -2661,14 +2661,14 @@ public class GameScene : MonoBehaviour
         _rightDirectionImage.SetParent(_rightIndicatorImage);
 
         UIShadowText timeTitleText = UIManager.CreateEntity<UIShadowText>(_gameViewPin, "time_title_text");
-        timeTitleText._Pivot = UI_PIVOT.TOP_LEFT;
+        timeTitleText._Pivot = UI_PIVOT.TopLeft;
         timeTitleText._Position = new Vector3(-90, -10);
         timeTitleText._Text = Locale.GetString((int)StringIndex.Time);
         timeTitleText._Size.x = 20;
         timeTitleText._Colour = Color.black;
 
         UIShadowText scoreTitleText = UIManager.CopyEntity<UIShadowText>(timeTitleText, "score_title_text");
-        scoreTitleText._Pivot = UI_PIVOT.BOTTOM_RIGHT;
+        scoreTitleText._Pivot = UI_PIVOT.BottomRight;
         scoreTitleText._Position = new Vector3(90, -175);
         scoreTitleText._Text = Locale.GetString((int)StringIndex.Score);
 
@@ -2679,12 +2679,12 @@ public class GameScene : MonoBehaviour
         _timeText._Size.x = 70;
 
         _scoreText = UIManager.CopyEntity<UIShadowText>(_timeText, "score_text");
-        _scoreText._Pivot = UI_PIVOT.TOP_RIGHT;
+        _scoreText._Pivot = UI_PIVOT.TopRight;
         _scoreText._Position = scoreTitleText._Position + new Vector3(-10, 93);
         _scoreText._Text = "----";
 
         _pauseHelpText = UIManager.CopyEntity<UIShadowText>(_timeText, "pause_help_text");
-        _pauseHelpText._Pivot = UI_PIVOT.TOP;
+        _pauseHelpText._Pivot = UI_PIVOT.Top;
         _pauseHelpText._Position = new Vector3(0, -60, 0.025f);
         _pauseHelpText._Size.x = 25;
         _pauseHelpText._Text = Locale.GetString((int)StringIndex.PauseHelp);
@@ -2698,7 +2698,7 @@ public class GameScene : MonoBehaviour
 
         #region Message
         _comboText = UIManager.CreateEntity<UIShadowText>(_gameViewPin, "combo_text");
-        _comboText._Pivot = UI_PIVOT.CENTRE;
+        _comboText._Pivot = UI_PIVOT.Centre;
         _comboText._Position.z = -0.05f;
         _comboText._Size.x = 50;
         _comboText._Colour = Color.white * 0.5f;
@@ -2712,7 +2712,7 @@ public class GameScene : MonoBehaviour
         for (uint i = 0; i < 5; i++)
         {
             _bonusText[i] = UIManager.CreateEntity<UIShadowText>(_gameViewPin, "bonus_text");
-            _bonusText[i]._Pivot = UI_PIVOT.CENTRE;
+            _bonusText[i]._Pivot = UI_PIVOT.Centre;
             _bonusText[i]._Size.x = 40;
             _bonusText[i]._Colour = Color.white * 0.5f;
             _bonusText[i]._Alignment = TextAlignment.Center;
@@ -2726,7 +2726,7 @@ public class GameScene : MonoBehaviour
     {
         _pauseUIPin = UIManager.CreateEntity<UIPin>(null, "pause_ui_pin");
         _pauseUIPin._Position = new Vector3(0, -UIVariable._DefaultScreenHeight - 50, -1);
-        _pauseUIPin._Pivot = UI_PIVOT.CENTRE;
+        _pauseUIPin._Pivot = UI_PIVOT.Centre;
         _pauseUIPin.SetActive(false);
 
         #region Board
@@ -2741,7 +2741,7 @@ public class GameScene : MonoBehaviour
         pauseBoard._IsScreenBasePosition = true;
 
         UIImage pauseBoardTopImage = UIManager.CopyEntity<UIImage>(pauseBoard, "pause_board_top_image");
-        pauseBoardTopImage._Pivot = UI_PIVOT.BOTTOM;
+        pauseBoardTopImage._Pivot = UI_PIVOT.Bottom;
         pauseBoardTopImage._Position.y = UIVariable._DefaultScreenHeight * 0.5f;
         pauseBoardTopImage._Texture = "menu_board_top";
         pauseBoardTopImage._Size = new Vector2(UIVariable._DefaultScreenWidth, 50);
@@ -2749,7 +2749,7 @@ public class GameScene : MonoBehaviour
 
         #region Buttons
         _resumeButton = UIManager.CreateEntity<UIBoard>(_pauseUIPin, "resume_button");
-        _resumeButton._Pivot = UI_PIVOT.RIGHT;
+        _resumeButton._Pivot = UI_PIVOT.Right;
         _resumeButton._Size = new Vector2(UIVariable._DefaultScreenWidth * 0.65f, 90);
         _resumeButton._Position = new Vector3(UIVariable._DefaultScreenWidth * 0.5f, 50);
         _resumeButton._IsButton = true;
@@ -2784,13 +2784,13 @@ public class GameScene : MonoBehaviour
 
         #region Score
         UIShadowText scoreTitle = UIManager.CreateEntity<UIShadowText>(_pauseUIPin, "score_title_text");
-        scoreTitle._Pivot = UI_PIVOT.LEFT;
+        scoreTitle._Pivot = UI_PIVOT.Left;
         scoreTitle._Position = new Vector3(-290, 275);
         scoreTitle._Size.x = 50;
         scoreTitle._Text = Locale.GetString((int)StringIndex.PauseScore);
 
         _newHighScoreText = UIManager.CreateEntity<UIShadowText>(_pauseUIPin, "new_high_score_text");
-        _newHighScoreText._Pivot = UI_PIVOT.RIGHT;
+        _newHighScoreText._Pivot = UI_PIVOT.Right;
         _newHighScoreText._Position = new Vector3(285, 170);
         _newHighScoreText._Size.x = 30;
         _newHighScoreText._Text = Locale.GetString((int)StringIndex.NewRecord);
@@ -2803,7 +2803,7 @@ public class GameScene : MonoBehaviour
         _pauseScoreText._Text = String.Format("<i>{0}</i>", "----");
 
         _pauseHighScoreText = UIManager.CopyEntity<UIShadowText>(_pauseScoreText, "pause_high_score_text");
-        _pauseHighScoreText._Pivot = UI_PIVOT.CENTRE;
+        _pauseHighScoreText._Pivot = UI_PIVOT.Centre;
         _pauseHighScoreText._Position = new Vector3(0, 425);
         _pauseHighScoreText._Size.x = 30;
         _pauseHighScoreText._Text = Locale.GetString((int)StringIndex.HighScoreFriend);

@@ -25,7 +25,7 @@ public class LogoScene:MonoBehaviour{
 		UIAnimation _back_ani = UIManager.CreateUIAnimation(_back,"back_ani");
 		_back_ani.Colour.AddFrame(0);
 		_back_ani.Colour.AddFrame(1,1,1,1);
-		_back_ani.Play(UI_PLAYBACK_TYPE.FORWARD_ONCE,0);
+		_back_ani.Play(UI_PLAYBACK_TYPE.Play,0);
 
 		UIImage _logo_image =  UIManager.CreateEntity<UIImage>(_centrePin, "logo_image");
 		_logo_image._Size = new Vector3(256,392);
@@ -40,9 +40,9 @@ public class LogoScene:MonoBehaviour{
 		
 		// Without this delegate the splash never leaves; LoadScene runs when the logo animation
 		// finishes its last key at 4.
-		_colour_ani._WhenDoneType = UI_WHENDONE_TYPE.UI_DELEGATE;
+		_colour_ani._WhenDoneType = UI_WHENDONE_TYPE.CallDelegate;
 		_colour_ani._UIDelegate = new UIDelegate(LoadScene);
-		_colour_ani.Play(UI_PLAYBACK_TYPE.FORWARD_ONCE,0);
+		_colour_ani.Play(UI_PLAYBACK_TYPE.Play,0);
 
 		UIImage _loading_image =  UIManager.CreateEntity<UIImage>(_centrePin, "loading_image");
 		_loading_image._Size = new Vector3(158,30);
@@ -57,7 +57,7 @@ public class LogoScene:MonoBehaviour{
 		// segment.
 		_load_ani.Alpha.AddFrame(3,0,0,0);
 		_load_ani.Alpha.AddFrame(4,1,0,0);
-		_load_ani.Play(UI_PLAYBACK_TYPE.FORWARD_ONCE, 0);
+		_load_ani.Play(UI_PLAYBACK_TYPE.Play, 0);
 	}
 
 	void LoadScene(){

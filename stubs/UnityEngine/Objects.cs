@@ -70,7 +70,10 @@ namespace UnityEngine
 			T c = (T)Activator.CreateInstance(typeof(T), true);
 			c._gameObject = this;
 			_components.Add(c);
-			if (c is MonoBehaviour b) Engine.Behaviours.Add(b);
+			// Unity sets no order among one object's scripts; here the one added last runs first,
+			// as the Terminator that GameScene adds to its own object expects.
+			int first = Engine.Behaviours.FindIndex(o => o._gameObject == this);
+			if (c is MonoBehaviour b) Engine.Behaviours.Insert(first < 0 ? Engine.Behaviours.Count : first, b);
 			if (c is TextMesh && GetComponent<MeshRenderer>() == null) AddComponent<MeshRenderer>();
 			return c;
 		}
