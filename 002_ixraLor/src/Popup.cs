@@ -177,7 +177,7 @@ namespace ixraLor
 			return GetControl(UIManager.GetUppedButton(0));
 		}
 		/// <summary>
-		/// On a match the popup is hidden and the state returned. Any other entity yields Undefined
+		/// On a match the popup is hidden and the state returned. Any other entity yields OtherUI
 		/// and keeps the popup open, so taps elsewhere are ignored.
 		/// </summary>
 		public static POPUP_STATE GetControl(UIEntity uppedEntity)
@@ -205,7 +205,7 @@ namespace ixraLor
 			}
 			else
 			{
-				_state = POPUP_STATE.Undefined;
+				_state = POPUP_STATE.OtherUI;
 				return _state;
 			}
 

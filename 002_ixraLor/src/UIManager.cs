@@ -543,8 +543,8 @@ namespace ixraLor
 		/// </summary>
 		public static void UpdateUIVariables()
 		{
-			float screenWidth = Screen.width;
-			float screenHeight = Screen.height;
+			float screenWidth = _lastScreenWidth = Screen.width;
+			float screenHeight = _lastScreenHeight = Screen.height;
 			
 			UIVariable._DefaultAspectRatio = UIVariable._DefaultScreenWidth / UIVariable._DefaultScreenHeight;
 			UIVariable._UnitPerScreen = screenHeight * 0.5f;
@@ -588,6 +588,23 @@ namespace ixraLor
 		{
 			for (int i = 0; i < _childEntities.Count; ++i) {
 				_childEntities[i].UpdateSelf(UIDirty.AllTrue);
+			}
+		}
+		
+		/// <summary>
+		/// A change of screen size recomputes the scales, refreshes every entity as Start does,
+		/// then calls the screen size change callback.
+		/// </summary>
+		private void Update()
+		{
+			if (_lastScreenWidth == Screen.width && _lastScreenHeight == Screen.height) {
+				return;
+			}
+			
+			UpdateUIVariables();
+			Start();
+			if (_screenSizeChangeCallback != null) {
+				_screenSizeChangeCallback();
 			}
 		}
 		
