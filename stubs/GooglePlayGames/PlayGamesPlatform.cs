@@ -23,17 +23,16 @@ namespace GooglePlayGames
             }
         }
 
-        private static PlayGamesPlatform _instance;
         private readonly LocalUser _localUser = new LocalUser();
         private readonly SortedDictionary<string, long> _scores = new SortedDictionary<string, long>();
         private readonly SortedDictionary<string, double> _progress = new SortedDictionary<string, double>();
 
+        // One platform while it is the active one; a reset device starts with the local one again.
         public static PlayGamesPlatform Activate()
         {
-            if (_instance == null)
-                _instance = new PlayGamesPlatform();
-            Social.Active = _instance;
-            return _instance;
+            if (!(Social.Active is PlayGamesPlatform))
+                Social.Active = new PlayGamesPlatform();
+            return (PlayGamesPlatform)Social.Active;
         }
 
         public ILocalUser localUser { get { return _localUser; } }
