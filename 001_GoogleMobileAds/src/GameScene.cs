@@ -2043,13 +2043,13 @@ public class GameScene : MonoBehaviour
 
         Variable._GameState = GameState.Menu;
 
+        _selectPaletteIndex = CryptoPlayerPrefs.GetInt("nbcbio_select_palette_index", 0);
         Variable._CurrentPalette = Constant.COLOUR_PALETTES[_selectPaletteIndex];
         _colourModeGamePalette = Variable._CurrentPalette;
 
         _defaultSlidingDistance = Screen.width * 0.25f;
 
         _inputSensitivity = CryptoPlayerPrefs.GetInt("nbcbio_input_sensitivity", 0);
-        _selectPaletteIndex = CryptoPlayerPrefs.GetInt("nbcbio_select_palette_index", 0);
 
         // The brick count is kept at least 3.
         if (_numberOfBricks < 3)
