@@ -679,12 +679,16 @@ public class LibraryTests
 	}
 
 	[Theory]
-	[InlineData(true, 40, true)]
-	[InlineData(true, 5, false)]
-	[InlineData(false, 40, false)]
-	public void PingOnAPhoneIsOnlineOnlyWithANetworkAndASlowEnoughRoundTrip(bool online, int milliseconds, bool expected)
+	[InlineData(RuntimePlatform.Android, true, 40, true)]
+	[InlineData(RuntimePlatform.Android, true, 5, false)]
+	[InlineData(RuntimePlatform.Android, false, 40, false)]
+	[InlineData(RuntimePlatform.WindowsPlayer, true, 40, true)]
+	[InlineData(RuntimePlatform.WindowsPlayer, false, 40, false)]
+	public void PingIsOnlineOnlyWithANetworkAndASlowEnoughRoundTrip(RuntimePlatform platform, bool online, int milliseconds, bool expected)
 	{
-		Device.Reset(RuntimePlatform.Android, online);
+		Device.Reset(platform, online);
+		// Off phones config points the lookup at this machine.
+		Loader.LoadConfig();
 		Host.PingTime = milliseconds;
 		Assert.Equal(expected, Utility.Ping());
 	}

@@ -25,6 +25,9 @@ namespace ixraLor
 
 		public static int _QuitEventIndex = 10002;
 
+		// The host the network check resolves off phones; config points it at this machine.
+		public static string _PingHost = MiscConstant.PING_HOST;
+
 		private static float _playSpeed = 1.0f;
 		public static float PlaySpeed
 		{

@@ -55,7 +55,7 @@ namespace ixraLor
 
 						try
 						{
-							hostEntry = Dns.GetHostEntry(MiscConstant.PING_HOST);
+							hostEntry = Dns.GetHostEntry(MiscVariable._PingHost);
 						}
 						catch
 						{
