@@ -13,7 +13,7 @@ using UnityStandIn;
 static class Program
 {
 	const string USAGE = "usage: Player [--platform Android] [--screen 640x1136] [--dpi 320] [--language English]"
-		+ " [--ping 40 | --offline] [--prefs prefs.txt] < commands (wait S, tap NAME, tap X Y, drag X1 Y1 X2 Y2, key KEY, screen)";
+		+ " [--ping 40 | --offline] [--prefs prefs.txt] < commands (wait S, tap NAME, tap X Y, drag X1 Y1 X2 Y2, key KEY, resize W H, screen)";
 
 	static int Main(string[] args)
 	{
@@ -22,22 +22,26 @@ static class Program
 		string prefs = "prefs.txt";
 		for (int i = 0; i < args.Length; i++)
 		{
-			string value = i + 1 < args.Length ? args[i + 1] : null;
-			switch (args[i])
+			try
 			{
-				case "--platform": Host.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), value, true); i++; break;
-				case "--screen":
-					string[] size = value.Split('x');
-					Host.SetScreen(int.Parse(size[0]), int.Parse(size[1]));
-					i++;
-					break;
-				case "--dpi": Host.Dpi = float.Parse(value); i++; break;
-				case "--language": Host.Language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), value, true); i++; break;
-				case "--ping": Host.Online = true; Host.PingTime = int.Parse(value); i++; break;
-				case "--offline": Host.Online = false; break;
-				case "--prefs": prefs = value; i++; break;
-				default: Console.Error.WriteLine(USAGE); return 2;
+				string value = i + 1 < args.Length ? args[i + 1] : "";
+				switch (args[i])
+				{
+					case "--platform": Host.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), value, true); i++; break;
+					case "--screen":
+						string[] size = value.Split('x');
+						Host.SetScreen(int.Parse(size[0]), int.Parse(size[1]));
+						i++;
+						break;
+					case "--dpi": Host.Dpi = float.Parse(value); i++; break;
+					case "--language": Host.Language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), value, true); i++; break;
+					case "--ping": Host.Online = true; Host.PingTime = int.Parse(value); i++; break;
+					case "--offline": Host.Online = false; break;
+					case "--prefs": prefs = value; i++; break;
+					default: Console.Error.WriteLine(USAGE); return 2;
+				}
 			}
+			catch (Exception e) when (Unreadable(e)) { Console.Error.WriteLine(USAGE); return 2; }
 		}
 		Host.PrefsFile = prefs;
 		Host.AddLayer(8, "UI Button");
@@ -53,24 +57,35 @@ static class Program
 			if (words.Length == 0)
 				continue;
 			Host.Out.WriteLine("> " + string.Join(" ", words));
-			switch (words[0] + "/" + words.Length)
+			try
 			{
-				case "wait/2": Host.Run(float.Parse(words[1])); break;
-				case "tap/2":
-					GameObject target = GameObject.Find(words[1]);
-					if (target == null)
-						Console.Error.WriteLine("no active object named " + words[1]);
-					else
-						Host.Tap(Host.ScreenPointOf(target));
-					break;
-				case "tap/3": Host.Tap(Point(words, 1)); break;
-				case "drag/5": Host.Drag(Point(words, 1), Point(words, 3)); break;
-				case "key/2": Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
-				case "screen/1": ListScreen(); break;
-				default: Console.Error.WriteLine("unknown command: " + line.Trim() + "\n" + USAGE); break;
+				switch (words[0] + "/" + words.Length)
+				{
+					case "wait/2": Host.Run(float.Parse(words[1])); break;
+					case "tap/2":
+						GameObject target = GameObject.Find(words[1]);
+						if (target == null)
+							Console.Error.WriteLine("no active object named " + words[1]);
+						else
+							Host.Tap(Host.ScreenPointOf(target));
+						break;
+					case "tap/3": Host.Tap(Point(words, 1)); break;
+					case "drag/5": Host.Drag(Point(words, 1), Point(words, 3)); break;
+					case "key/2": Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
+					case "resize/3": Host.SetScreen(int.Parse(words[1]), int.Parse(words[2])); break;
+					case "screen/1": ListScreen(); break;
+					default: Console.Error.WriteLine("unknown command: " + line.Trim() + "\n" + USAGE); break;
+				}
 			}
+			catch (Exception e) when (Unreadable(e)) { Console.Error.WriteLine("bad value: " + line.Trim() + "\n" + USAGE); }
 		}
 		return 0;
+	}
+
+	// What parsing a number, a size or a name throws for a value it can't read.
+	static bool Unreadable(Exception e)
+	{
+		return e is FormatException || e is OverflowException || e is ArgumentException || e is IndexOutOfRangeException;
 	}
 
 	static Vector2 Point(string[] words, int index)
