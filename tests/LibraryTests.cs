@@ -404,24 +404,29 @@ public class LibraryTests
 	// ---- 16. Animations ----
 
 	[Theory]
-	[InlineData(UI_WRAP_MODE.Once, 100)]
-	[InlineData(UI_WRAP_MODE.Infinite, 25)]
-	[InlineData(UI_WRAP_MODE.PingPong, 75)]
-	public void WrapModeDecidesWhereTheClipIsAfterItsEnd(UI_WRAP_MODE mode, float x)
+	[InlineData(UI_WRAP_MODE.Once, 1, 100)]
+	[InlineData(UI_WRAP_MODE.Infinite, 1, 25)]
+	[InlineData(UI_WRAP_MODE.PingPong, 0.5f, 75)]
+	public void WrapModeDecidesWhereTheClipIsAfterItsEnd(UI_WRAP_MODE mode, float alpha, float x)
 	{
 		UIImage image = Make<UIImage>(Ui(), "image", 100, 100);
 		UIAnimation animation = UIManager.CreateUIAnimation(image, "move");
 		animation.Position.AddFrame(0, 0, 0);
 		animation.Position.AddFrame(1, 100, 0);
+		// A clip that ends before the animation does: at 0.75 s it holds its end, or reflects in PingPong.
+		animation.Alpha.AddFrame(0, 0);
+		animation.Alpha.AddFrame(0.5f, 1);
 		animation._WrapMode = mode;
 		Host.Step();
 		animation.Play(UI_PLAYBACK_TYPE.Play, 0);
-		Host.Run(1.25f);
+		Assert.True(System.Threading.Tasks.Task.Run(() => Host.Run(0.75f)).Wait(10000), "the update never returned");
+		Assert.Equal(alpha, image._Colour.a, 0.05f);
+		Host.Run(0.5f);
 		Assert.Equal(x, image._Position.x, 2f);
 	}
 
 	[Fact]
-	public void EveryClipReachesItsLastKeyAndTheSpeedClipRunsTheClock()
+	public void EveryClipReachesItsLastKeyAndBackAndTheSpeedClipRunsTheClock()
 	{
 		UISprite sprite = Make<UISprite>(Ui(), "sprite", 100, 100);
 		sprite._SpriteSize = new Vector2(2, 2);
@@ -437,7 +442,7 @@ public class LibraryTests
 		animation.Alpha.AddFrame(0, 1);
 		animation.Alpha.AddFrame(1, 0.5f);
 		animation.Sprite.AddFrame(0, 0);
-		animation.Sprite.AddFrame(0.5f, 3);
+		animation.Sprite.AddFrame(0.5f, 2);
 		animation.Sprite.AddFrame(1, 3);
 		// Twice the speed: the one-second clips end in half a second.
 		animation.Speed.AddFrame(0, 2);
@@ -451,6 +456,13 @@ public class LibraryTests
 		Assert.Equal(new Color(1, 0, 0, 0.5f), sprite._Colour);
 		Assert.Equal(3, sprite._SpriteIndex);
 		Assert.Equal(90, sprite.transform.localEulerAngles.z, 0.01f);
+		// Rewind from the natural start runs from the end back to the first keys.
+		animation.Play(UI_PLAYBACK_TYPE.Rewind, 0);
+		Host.Run(0.25f);
+		Assert.Equal(UI_PLAYBACK_TYPE.Rewind, animation.PlayBackType);
+		Host.Run(0.35f);
+		Assert.Equal(new Vector3(0, 0, 0), sprite._Position);
+		Assert.Equal(0, sprite._SpriteIndex);
 	}
 
 	[Fact]

@@ -140,16 +140,17 @@ namespace ixraLor
 			_playbackType = playbackType;
 			_elapsedTime = beginTime;
 			
-			// Order matters: the duration must be known before the entity is snapped to its start
-			// values and before the rewind start time is chosen.
+			// Order matters: the duration must be known before the rewind start time is chosen,
+			// and both before the entity is snapped to its start values, which runs an update.
 			ResetDuration();
-			ResetEntity();
-			ResetClip();
 	
 			// A begin time of zero means "from the natural start", which for Rewind is the end of
 			// the duration.
 			if(Mathf.Approximately(0.0f, _elapsedTime))
 				ResetElapedTime();
+			
+			ResetEntity();
+			ResetClip();
 			
 			_linkedEntity.SetActive(true);
 			

@@ -203,7 +203,9 @@ namespace ixraLor
                             return;
                         }
 
-                        if (_linkedAnimation._WrapMode == UI_WRAP_MODE.Once)
+                        // A clip that ends before an Infinite animation holds its end, as Once
+                        // does, until the animation's own wrap restarts every clip.
+                        if (_linkedAnimation._WrapMode == UI_WRAP_MODE.Once || _linkedAnimation._WrapMode == UI_WRAP_MODE.Infinite)
                         {
                             _CurrentFrame = EndFrame._Previous;
                             _ElapsedTime = _Duration;
@@ -216,12 +218,6 @@ namespace ixraLor
                             // 1 and 1.25 elapsed, playback sits at 0.75.
                             _ElapsedTime = _Duration - (_ElapsedTime - _Duration);
                             break;
-                        }
-                        else if (_linkedAnimation._WrapMode == UI_WRAP_MODE.Infinite)
-                        {
-                            // Restarts at the first segment; the lines after this re-derive
-                            // elapsed time and length from it.
-                            _CurrentFrame = BeginFrame;
                         }
                     }
 
@@ -326,8 +322,9 @@ namespace ixraLor
 					UISprite sprite = pin as UISprite;
 
 					// The index is not blended: it is the current frame's x truncated to an
-					// integer, so it switches at each keyframe and only on sprite entities.
-					sprite._SpriteIndex = (int)_CurrentFrame._Value.x;
+					// integer, so it switches at each keyframe and only on sprite entities; at the
+					// end of the segment it is the next key's.
+					sprite._SpriteIndex = (int)(_ElapsedTime < _Duration ? _CurrentFrame : _CurrentFrame._Next)._Value.x;
 					break;
 			}
 		}
