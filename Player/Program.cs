@@ -37,7 +37,7 @@ static class Program
 					case "--language": Host.Language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), value, true); i++; break;
 					case "--ping": Host.Online = true; Host.PingTime = int.Parse(value); i++; break;
 					case "--offline": Host.Online = false; break;
-					case "--prefs": prefs = value; i++; break;
+					case "--prefs": prefs = value != "" ? value : throw new ArgumentException("no file"); i++; break;
 					default: Console.Error.WriteLine(USAGE); return 2;
 				}
 			}
