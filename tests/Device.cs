@@ -31,6 +31,8 @@ static class Device
 		foreach (string field in new[] { "_musicInfos", "_effectInfos" })
 			((System.Collections.IDictionary)typeof(Audio).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
 		typeof(Audio).GetField("_playingMusicInfo", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		foreach (string field in new[] { "_isTurnUpMusic", "_isTurnUpEffect" })
+			typeof(Audio).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 	}
 
 	/// <summary>A fresh device with scene game loaded and settled on the menu.</summary>

@@ -212,6 +212,7 @@ public class LibraryTests
 	{
 		string[] tokens = Text.GetTokens("m 1 \"a b\" 0.5 / note, \"not\" a token\r\ne,2;{x}\r\n(y) 'q \"r'");
 		Assert.Equal(new[] { "m", "1", "a b", "0.5", "e", "2", ";", "{", "x", "}", "y", "q \"r" }, tokens);
+		Assert.Equal(new[] { "a", "b" }, Text.GetTokens("a/ note\r\nb"));
 		Assert.Null(Text.GetTokens("a\nb"));
 	}
 
@@ -245,6 +246,10 @@ public class LibraryTests
 		Near(new Vector2(100, 100), OnScreen(plain).max - OnScreen(plain).min);
 		Near(new Vector2(200, 100), OnScreen(wide).max - OnScreen(wide).min);
 		Near(new Vector2(640 + 200, 568 + 100), Host.ScreenPointOf(moved.gameObject));
+		// From the world back to a screen-based position: each axis divided by its own scale.
+		Vector2 screen = UIManager.GetMainCamera().WorldToScreenPoint(new Vector3(1, 1, 0));
+		moved.WorldToUIPosition(new Vector3(1, 1, 0));
+		Near(new Vector2(screen.x / 2, screen.y), moved._Position);
 	}
 
 	[Fact]
@@ -289,10 +294,15 @@ public class LibraryTests
 		UIPin pin = Ui();
 		UIImage parent = Make<UIImage>(pin, "parent", 100, 100);
 		UIImage child = Make<UIImage>(parent, "child", 50, 50);
+		UIText label = Make<UIText>(parent, "label", 30, 30);
 		pin._Colour.a = parent._Colour.a = child._Colour.a = 0.5f;
 		Host.Step();
 		Color[] colours = child.GetComponent<MeshFilter>().sharedMesh.colors;
 		Assert.All(colours, c => Assert.Equal(0.125f, c.a, 0.0001f));
+		// A label's change of colour alone keeps the alpha from above.
+		label._Colour = Color.red;
+		label.UpdateFamily();
+		Assert.Equal(new Color(1, 0, 0, 0.25f), label.GetComponent<TextMesh>().color);
 		pin._Colour.a = 1;
 		pin.UpdateFamily();
 		Assert.Equal(0.25f, child.GetComponent<MeshFilter>().sharedMesh.colors[0].a, 0.0001f);
@@ -347,6 +357,11 @@ public class LibraryTests
 		Assert.NotSame(animation, copied);
 		Assert.Equal(2, copied.Alpha.FrameCount);
 		Assert.Same(copy, copied.LinkedEntity);
+		// Between round types the smoothness goes across; to an image nothing below the board does.
+		UIRound round = Make<UIRound>(pin, "round", 50, 50);
+		round._Smoothness = 12;
+		Assert.Equal(12, UIManager.CopyEntity<UIRoundImage>(round, "round_image")._Smoothness);
+		Assert.NotNull(UIManager.CopyEntity<UIImage>(round, "image"));
 	}
 
 	[Fact]
@@ -386,6 +401,17 @@ public class LibraryTests
 	}
 
 	[Fact]
+	public void RoundImageKeepsItsColourWhenItsSmoothnessChanges()
+	{
+		UIRoundImage round = Make<UIRoundImage>(Ui(), "round", 100, 100);
+		round._Colour = new Color(1, 0, 0, 0.5f);
+		Host.Step();
+		round._Smoothness = 20;
+		Host.Step();
+		Assert.All(round.GetComponent<MeshFilter>().sharedMesh.colors, c => Assert.Equal(new Color(1, 0, 0, 0.5f), c));
+	}
+
+	[Fact]
 	public void ConfigSetsTheDesignSizeAndTheUICameraClear()
 	{
 		Device.Reset();
@@ -404,23 +430,23 @@ public class LibraryTests
 	// ---- 16. Animations ----
 
 	[Theory]
-	[InlineData(UI_WRAP_MODE.Once, 1, 100)]
-	[InlineData(UI_WRAP_MODE.Infinite, 1, 25)]
-	[InlineData(UI_WRAP_MODE.PingPong, 0.5f, 75)]
-	public void WrapModeDecidesWhereTheClipIsAfterItsEnd(UI_WRAP_MODE mode, float alpha, float x)
+	[InlineData(UI_WRAP_MODE.Once, 100)]
+	[InlineData(UI_WRAP_MODE.Infinite, 25)]
+	[InlineData(UI_WRAP_MODE.PingPong, 75)]
+	public void WrapModeDecidesWhereTheClipIsAfterItsEnd(UI_WRAP_MODE mode, float x)
 	{
 		UIImage image = Make<UIImage>(Ui(), "image", 100, 100);
 		UIAnimation animation = UIManager.CreateUIAnimation(image, "move");
 		animation.Position.AddFrame(0, 0, 0);
 		animation.Position.AddFrame(1, 100, 0);
-		// A clip that ends before the animation does: at 0.75 s it holds its end, or reflects in PingPong.
+		// A clip that ends before the animation does: at 0.75 s it holds its end in every mode.
 		animation.Alpha.AddFrame(0, 0);
 		animation.Alpha.AddFrame(0.5f, 1);
 		animation._WrapMode = mode;
 		Host.Step();
 		animation.Play(UI_PLAYBACK_TYPE.Play, 0);
 		Assert.True(System.Threading.Tasks.Task.Run(() => Host.Run(0.75f)).Wait(10000), "the update never returned");
-		Assert.Equal(alpha, image._Colour.a, 0.05f);
+		Assert.Equal(1, image._Colour.a, 0.05f);
 		Host.Run(0.5f);
 		Assert.Equal(x, image._Position.x, 2f);
 	}
@@ -511,6 +537,17 @@ public class LibraryTests
 		Assert.Equal(new[] { ControllerState.Down, ControllerState.Hold, ControllerState.Move, ControllerState.Up }, states);
 	}
 
+	[Fact]
+	public void AFingerLeftDownAfterTheFirstLiftsIsReadByItsId()
+	{
+		Device.Reset();
+		Host.FingerId = 1;
+		List<ControllerState> states = new List<ControllerState>();
+		Each(() => { if (Controller.GetTouchControl(1)) states.Add(Controller.GetTouchState(1)); });
+		Host.Tap(new Vector2(100, 100));
+		Assert.Equal(new[] { ControllerState.Down, ControllerState.Up }, states);
+	}
+
 	// ---- 18. Popups ----
 
 	[Fact]
@@ -588,6 +625,27 @@ public class LibraryTests
 	}
 
 	[Fact]
+	public void AnEffectFirstOfAllPlaysMusicTurnsBeforeATrackAndTheVolumeFollowsTheMaster()
+	{
+		Device.Reset();
+		Audio.PlayEffect(3);
+		AudioSource[] sources = GameObject.Find("audio").GetComponents<AudioSource>();
+		Assert.Equal("effect_bonus", sources[1].lastOneShot.name);
+		Audio.TurnMusic(false);
+		Audio.TurnMusic(true);
+		Host.Run(0.5f);
+		Assert.Equal(0f, sources[0].volume);
+		Audio.ChangeMusic(1);
+		Host.Run(1);
+		float master = MiscVariable._MusicMasterVolume;
+		Audio.SetMusicVolume(0.5f);
+		Audio.SetMusicVolume(1);
+		MiscVariable._MusicMasterVolume = master;
+		// Track 1 is at full volume in the list.
+		Assert.Equal(1f, sources[0].volume);
+	}
+
+	[Fact]
 	public void CryptoPrefsGiveTheDefaultWhenUnsetAndStoreNeitherKeyNorNumberPlainly()
 	{
 		Device.Reset();
@@ -613,9 +671,11 @@ public class LibraryTests
 	// ---- 20. Wiggle ----
 
 	[Fact]
-	public void RandomWiggleAlsoEndsAtBaseAndAnUnknownKeyDoesNothing()
+	public void RandomWiggleFromAComponentAlreadyOnTheCameraEndsAtBaseAndAnUnknownKeyDoesNothing()
 	{
 		Ui();
+		// As a scene may place it.
+		Camera.main.gameObject.AddComponent<Wiggler>();
 		Wiggler.Initialise();
 		Transform camera = Camera.main.transform;
 		Vector3 basePoint = camera.localPosition;
@@ -632,6 +692,60 @@ public class LibraryTests
 	}
 
 	// ---- 21. Effects ----
+
+	[Fact]
+	public void EmitterWaitsItsDelayEmitsAlongItsOwnAxesSoundsOnceABurstAndDestroysItsObjectLater()
+	{
+		Device.Reset();
+		EffectEmitter emitter = new GameObject("emitter").AddComponent<EffectEmitter>();
+		emitter.transform.localEulerAngles = new Vector3(0, 0, 90);
+		emitter._EmitterPlayType = EMITTER_PLAY_TYPE.Once;
+		emitter._PlayDelay = 0.2f;
+		emitter._EmissionDuration = 0.3f;
+		emitter._EmissionInterval = 0.1f;
+		emitter._ParticleLifeTime = 2;
+		emitter._MovingType = EFFECT_MOVING_TYPE.Play;
+		emitter._Velocity = new Vector3(1, 0, 0);
+		emitter._EffectAudio = 3;
+		emitter._EmitterDestroyType = EMITTER_DESTROY_TYPE.Object;
+		emitter._DestructionDelay = 1;
+		Host.Run(0.15f);
+		Assert.Empty(LiveParticles());
+		Host.Run(0.5f);
+		GameObject[] live = LiveParticles();
+		Assert.InRange(live.Length, 3, 4);
+		// The emitter's right is the world's up.
+		Assert.All(live, p => Assert.True(p.transform.position.y > 0 && Mathf.Abs(p.transform.position.x) < 0.0001f));
+		Assert.Equal(live.Length, GameObject.Find("audio").GetComponents<AudioSource>()[1].oneShots);
+		Host.Run(0.5f);
+		Assert.Null(GameObject.Find("emitter"));
+	}
+
+	[Fact]
+	public void PingPongParticleStartsAtItsSizeAndNoneKeepsTheEndColourAndAHorizontalLookStaysLevel()
+	{
+		Device.Reset();
+		EffectEmitter emitter = new GameObject("emitter").AddComponent<EffectEmitter>();
+		emitter.transform.position = new Vector3(0, 3, 5);
+		emitter._EmitterPlayType = EMITTER_PLAY_TYPE.Once;
+		emitter._EmissionDuration = 0;
+		emitter._ParticleLifeTime = 1;
+		emitter._IsUseSelfBase = false;
+		emitter._MovingType = EFFECT_MOVING_TYPE.Play;
+		emitter._LookAtType = EFFECT_LOOKAT_TYPE.CameraHorizontal;
+		emitter._ScalingType = EFFECT_PINGPONG_TYPE.PingPong;
+		emitter._BeginScale = new Vector2(2, 2);
+		emitter._EndScale = new Vector2(4, 4);
+		emitter._AlphaingType = EFFECT_PINGPONG_TYPE.Play;
+		emitter._EndColour = Color.red;
+		Host.Step(2);
+		GameObject particle = Assert.Single(LiveParticles());
+		Mesh mesh = particle.GetComponent<MeshFilter>().sharedMesh;
+		Assert.InRange(mesh.vertices[1].x - mesh.vertices[0].x, 2, 2.1f);
+		Assert.Equal(Color.red, mesh.colors[0]);
+		// The camera is at the origin, the particle at height 3: it turns about the vertical axis only.
+		Assert.Equal(0, particle.transform.forward.y, 0.0001f);
+	}
 
 	[Fact]
 	public void ParticleTurnsScalesAndColoursOverItsLife()
@@ -696,12 +810,17 @@ public class LibraryTests
 	[InlineData(RuntimePlatform.Android, false, 40, false)]
 	[InlineData(RuntimePlatform.WindowsPlayer, true, 40, true)]
 	[InlineData(RuntimePlatform.WindowsPlayer, false, 40, false)]
+	[InlineData(RuntimePlatform.Android, true, -1, false)]
+	[InlineData(RuntimePlatform.WindowsPlayer, true, -1, false)]
 	public void PingIsOnlineOnlyWithANetworkAndASlowEnoughRoundTrip(RuntimePlatform platform, bool online, int milliseconds, bool expected)
 	{
 		Device.Reset(platform, online);
 		// Off phones config points the lookup at this machine.
 		Loader.LoadConfig();
+		// Below 0, the ping never answers.
 		Host.PingTime = milliseconds;
-		Assert.Equal(expected, Utility.Ping());
+		System.Threading.Tasks.Task<bool> ping = System.Threading.Tasks.Task.Run(() => Utility.Ping());
+		Assert.True(ping.Wait(10000), "the ping never returned");
+		Assert.Equal(expected, ping.Result);
 	}
 }

@@ -124,12 +124,13 @@ namespace ixraLor
 
         public static void PlayEffect( int key )
         {
-            // The switch is checked before Initialise, so with effects off this call never creates
-            // the audio object.
-            if( !_isTurnUpEffect ) return ;
             if( key == -1 ) return ;
 
+            // Initialise comes before the switch, so the saved choice is read before the first
+            // effect plays.
             Initialise() ;
+
+            if( !_isTurnUpEffect ) return ;
 
             if( _effectInfos.ContainsKey( key ) )
             {
@@ -141,10 +142,11 @@ namespace ixraLor
 
         public static void PlayEffect( int key, float volume )
         {
-            if( !_isTurnUpEffect ) return ;
             if( key == -1 ) return ;
 
             Initialise() ;
+
+            if( !_isTurnUpEffect ) return ;
 
             if( _effectInfos.ContainsKey( key ) )
             {
@@ -183,9 +185,9 @@ namespace ixraLor
         {
             MiscVariable._MusicMasterVolume = volume ;
 
-            // This scales the current source volume rather than setting it from the track's
-            // configured volume. The next fade recomputes its target from the new master value.
-            _music.volume *= MiscVariable._MusicMasterVolume ;
+            // The volume is set anew from the playing track's configured volume; with music off
+            // or no track yet it stays silent. The next fade recomputes its target as well.
+            if( _playingMusicInfo != null && _isTurnUpMusic ) _music.volume = _playingMusicInfo._Volume * MiscVariable._MusicMasterVolume ;
         }
         
         public static float GetMusicPitch()
@@ -265,9 +267,8 @@ namespace ixraLor
 
         IEnumerator TweenTurnMusic( bool isTurnUp )
         {
-            // This reads the playing track, so turning music on or off before any track has
-            // started throws here.
-            float maximumVolume = _playingMusicInfo._Volume * MiscVariable._MusicMasterVolume ;
+            // Before any track has started there is nothing to fade, so the target is silence.
+            float maximumVolume = _playingMusicInfo == null ? 0 : _playingMusicInfo._Volume * MiscVariable._MusicMasterVolume ;
             if( isTurnUp )
             {
                 while( true )

@@ -47,7 +47,7 @@ namespace ixraLor
                 case RuntimePlatform.Android:
                     // The count check is a quick reject only; the touch itself is found by finger
                     // id, not by list position.
-                    if( Input.touchCount < index + 1 ) return false ;
+                    if( Input.touchCount < 1 ) return false ;
 
                     Touch touch = new Touch() ;
                     if( !GetTouch( index, out touch ) ) return false ;
@@ -150,7 +150,7 @@ namespace ixraLor
             {
                 case RuntimePlatform.IPhonePlayer:
                 case RuntimePlatform.Android:
-                    if( Input.touchCount < index + 1 ) return false ;
+                    if( Input.touchCount < 1 ) return false ;
 
                     Touch touch = new Touch() ;
                     if( !GetTouch( index, out touch ) ) return false ;
@@ -221,7 +221,7 @@ namespace ixraLor
             {
                 case RuntimePlatform.IPhonePlayer:
                 case RuntimePlatform.Android:
-                    if( Input.touchCount < index + 1 ) return false ;
+                    if( Input.touchCount < 1 ) return false ;
 
                     Touch touch = new Touch() ;
                     if( !GetTouch( index, out touch ) ) return false ;
@@ -283,7 +283,7 @@ namespace ixraLor
             {
                 case RuntimePlatform.IPhonePlayer:
                 case RuntimePlatform.Android:
-                    if( Input.touchCount < index + 1 ) return false ;
+                    if( Input.touchCount < 1 ) return false ;
 
                     Touch touch = new Touch() ;
                     if( !GetTouch( index, out touch ) ) return false ;
@@ -332,7 +332,7 @@ namespace ixraLor
             {
                 case RuntimePlatform.IPhonePlayer:
                 case RuntimePlatform.Android:
-                    if( Input.touchCount < index + 1 ) return false ;
+                    if( Input.touchCount < 1 ) return false ;
 
                     Touch touch = new Touch() ;
                     if( !GetTouch( index, out touch ) ) return false ;
@@ -381,7 +381,7 @@ namespace ixraLor
             {
                 case RuntimePlatform.IPhonePlayer:
                 case RuntimePlatform.Android:
-                    if( Input.touchCount < index + 1 ) return false ;
+                    if( Input.touchCount < 1 ) return false ;
 
                     Touch touch = new Touch() ;
                     if( !GetTouch( index, out touch ) ) return false ;
@@ -428,7 +428,7 @@ namespace ixraLor
             {
                 case RuntimePlatform.IPhonePlayer:
                 case RuntimePlatform.Android:
-                    if( Input.touchCount < index + 1 ) return false ;
+                    if( Input.touchCount < 1 ) return false ;
 
                     Touch touch = new Touch() ;
                     if( !GetTouch( index, out touch ) ) return false ;
@@ -480,7 +480,7 @@ namespace ixraLor
             {
                 case RuntimePlatform.IPhonePlayer:
                 case RuntimePlatform.Android:
-                    if( Input.touchCount < index + 1 ) return Vector2.zero ;
+                    if( Input.touchCount < 1 ) return Vector2.zero ;
 
                     Touch touch = new Touch() ;
                     if( !GetTouch( index, out touch ) ) return Vector2.zero ;
@@ -596,9 +596,9 @@ namespace ixraLor
         /// </summary>
         static bool GetTouch( int index, out Touch touch )
         {
-            // The touch at the slot's list position is tried first; callers have checked that the
-            // count covers it.
-            touch = Input.touches[ index ] ;
+            // The touch at the slot's list position, or the last one when fewer are down, is tried
+            // first; callers have checked that there is at least one.
+            touch = Input.touches[ Mathf.Min( index, Input.touchCount - 1 ) ] ;
 
             if( touch.fingerId != index )
             {

@@ -231,19 +231,23 @@ namespace ixraLor {
 		}
 
 		private void Play() {
+			// The clock runs for every type, so an Infinity emitter also waits out its play delay.
+			_playTimer += Time.deltaTime * EffectVariable.PlaySpeed;
 			if ( EMITTER_PLAY_TYPE.Infinity==_EmitterPlayType ) { return; }
 			// Durations below 0.02 are raised to 0.02 so a zero value still gives at least one
 			// step.
 			if ( _EmissionDuration<0.02f ) { _EmissionDuration = 0.02f; }
-			_playTimer += Time.deltaTime * EffectVariable.PlaySpeed;
 			if ( _playTimer<_EmissionDuration ) { return; }
-			// Disabling stops FixedUpdate, so emitting and the destruction countdown both stop
-			// here; a destroy delay longer than the remaining duration is never reached for a
-			// timed emitter.
-			this.enabled = false;
+			// Disabling stops FixedUpdate, so only an emitter that is never destroyed is disabled;
+			// one to be destroyed stays on until Destroy's countdown ends, and Emit stops.
+			if ( EMITTER_DESTROY_TYPE.None==_EmitterDestroyType ) { this.enabled = false; }
 		}
 		
 		private void Emit() {
+			// Nothing is emitted during the play delay, nor by a timed emitter after the step its
+			// duration ended in.
+			if ( _playTimer<0.0f ) { return; }
+			if ( EMITTER_PLAY_TYPE.Infinity!=_EmitterPlayType && _playTimer-Time.deltaTime*EffectVariable.PlaySpeed>=_EmissionDuration ) { return; }
 			// Intervals below 0.02 are raised to 0.02 so the while loop below always ends.
 			if ( _EmissionInterval<0.02f ) { _EmissionInterval = 0.02f; }
 			_EmissionTimer += Time.deltaTime * EffectVariable.PlaySpeed;
@@ -252,11 +256,10 @@ namespace ixraLor {
 			while ( _EmissionTimer>=_EmissionInterval ) {
 				_EmissionTimer -= _EmissionInterval;
 				for ( int i=0; i<_NumberOfEmission; i++ ) { EmitParticle(); }
+				// Once a burst.
+				Audio.PlayEffect(_EffectAudio);
+				Wiggler.MakeWiggle(_CameraWiggle);
 			}
-			
-			// Runs every step, not only when particles are emitted.
-			Audio.PlayEffect(_EffectAudio);
-			Wiggler.MakeWiggle(_CameraWiggle);
 		}
 		
 		private void EmitParticle() {
@@ -382,7 +385,7 @@ namespace ixraLor {
 
 			// Treats the offsets as local to the emitter: x along its right, y along its up, z
 			// along its forward. Without this, they are used as world axes.
-			if ( !_IsUseSelfDirection ) {
+			if ( _IsUseSelfDirection ) {
 				Vector3 position, velocity, acceleration;
 				Vector3 right, up, forward;
 				

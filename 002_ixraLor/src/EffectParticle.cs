@@ -216,9 +216,8 @@ namespace ixraLor {
 				break;
 			case EFFECT_MOVING_TYPE.Absorb:
 			case EFFECT_MOVING_TYPE.AbsorbRandom:
-				// Adds to the transform's current position, which is where this pooled object last
-				// was, not a cleared value.
-				_cachedTransform.position += _Position;
+				// Set fresh from the offset, not added to where this pooled object last was.
+				_cachedTransform.position = _Position;
 				
 				if ( null==_OriginTransform ) {
 					if ( _LinkedEmitter ) { _cachedTransform.position += _LinkedEmitter.transform.position; }
@@ -358,10 +357,9 @@ namespace ixraLor {
 			case EFFECT_LOOKAT_TYPE.None: return;
 			case EFFECT_LOOKAT_TYPE.Camera: _cachedTransform.LookAt( EffectManager.CameraTransform ); break;
 			case EFFECT_LOOKAT_TYPE.Parent: if ( _LinkedEmitter ) { _cachedTransform.LookAt( _LinkedEmitter.transform ); } break;
-			// Uses the particle's stored _Position height so the quad turns only about the
-			// vertical axis.
-			case EFFECT_LOOKAT_TYPE.CameraHorizontal: _cachedTransform.LookAt( new Vector3( EffectManager.CameraTransform.position.x, _Position.y, EffectManager.CameraTransform.position.z ) ); break;
-			case EFFECT_LOOKAT_TYPE.ParentHorizontal: if ( _LinkedEmitter ) { _cachedTransform.LookAt( new Vector3( _LinkedEmitter.transform.position.x, _Position.y, _LinkedEmitter.transform.position.z ) ); } break;
+			// Uses the particle's own world height so the quad turns only about the vertical axis.
+			case EFFECT_LOOKAT_TYPE.CameraHorizontal: _cachedTransform.LookAt( new Vector3( EffectManager.CameraTransform.position.x, _cachedTransform.position.y, EffectManager.CameraTransform.position.z ) ); break;
+			case EFFECT_LOOKAT_TYPE.ParentHorizontal: if ( _LinkedEmitter ) { _cachedTransform.LookAt( new Vector3( _LinkedEmitter.transform.position.x, _cachedTransform.position.y, _LinkedEmitter.transform.position.z ) ); } break;
 			}
 			// Turns 180 degrees because LookAt aims +Z at the target, and the quad's visible face
 			// points the other way.
@@ -401,9 +399,8 @@ namespace ixraLor {
 			case EFFECT_PINGPONG_TYPE.PingPongRandom: b = _EndScale; break;
 			}
 			Vector2 extents = Math.QuadraticBezierCurves( a, b, c, _lifeProgress );
-			// Only Play and Random are halved to extents; the ping-pong types use the value as
-			// extents, so their quads are twice as large.
-			switch ( _ScalingType ) { case EFFECT_PINGPONG_TYPE.Play: case EFFECT_PINGPONG_TYPE.Random: extents *= 0.5f; break; }
+			// Every type is halved to extents, as at reset.
+			switch ( _ScalingType ) { case EFFECT_PINGPONG_TYPE.Play: case EFFECT_PINGPONG_TYPE.Random: case EFFECT_PINGPONG_TYPE.PingPong: case EFFECT_PINGPONG_TYPE.PingPongRandom: extents *= 0.5f; break; }
 			Vector3[] meshVertices = new Vector3[4];
 			meshVertices[0] = new Vector3( -extents.x, extents.y );
 			meshVertices[1] = new Vector3( extents.x, extents.y );
@@ -423,7 +420,8 @@ namespace ixraLor {
 			// The middle point is doubled because a quadratic curve reaches only half way to its
 			// middle point; begin 0 and end 1 peak at 1 when progress is 0.5.
 			case EFFECT_PINGPONG_TYPE.PingPongRandom: _resultColour = Math.QuadraticBezierCurves( _BeginColour, _EndColour*2, _BeginColour, _lifeProgress ); break;
-			default: _resultColour = _BeginColour; break;
+			// With None the end colour is shown throughout, as at reset.
+			default: _resultColour = _EndColour; break;
 			}
 
 			switch ( _AlphaingType ) {
@@ -431,7 +429,7 @@ namespace ixraLor {
 			case EFFECT_PINGPONG_TYPE.Random: _resultColour.a = Math.QuadraticBezierCurves( _BeginColour.a, _BeginColour.a, _EndColour.a, _lifeProgress ); break;
 			case EFFECT_PINGPONG_TYPE.PingPong:
 			case EFFECT_PINGPONG_TYPE.PingPongRandom: _resultColour.a = Math.QuadraticBezierCurves( _BeginColour.a, _EndColour.a*2, _BeginColour.a, _lifeProgress ); break;
-			default: _resultColour.a = _BeginColour.a; break;
+			default: _resultColour.a = _EndColour.a; break;
 			}
 			Color[] resultColours = _cachedMesh.colors;
 			for ( int i=0; i<_cachedMesh.vertexCount; i++ ) { resultColours[i] = _resultColour; }

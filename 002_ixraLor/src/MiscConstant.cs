@@ -1,12 +1,14 @@
 /*
- * Shared constants: the ping-time threshold and targets for the online check, input index limits,
- * the standard popup height and a hold dead zone.
+ * Shared constants: the ping-time threshold, time limit and targets for the online check, input
+ * index limits, the standard popup height and a hold dead zone.
  */
 namespace ixraLor
 {
 	public class MiscConstant
 	{
 		public const int MINIMAL_PING = 10;
+
+		public const int PING_TIMEOUT = 1000;
 
 		public const int TOUCH_INDEX_LIMIT = 5;
 

@@ -306,8 +306,8 @@ namespace ixraLor
 			_CancleText.SetParent(_CancleButton);
 
 			_CloseButton = UIManager.CopyEntity<UIImage>(_OkButton, "popup_close_button");
-			_CloseButton._Position = new Vector3(UIVariable._DefaultScreenWidth * 0.5f + _CloseButton._Size.x * -0.5f - SMALL_MARGIN, 0.0f, -0.3f);
 			_CloseButton._Size = new Vector3(90.0f, 90.0f);
+			_CloseButton._Position = new Vector3(UIVariable._DefaultScreenWidth * 0.5f + _CloseButton._Size.x * -0.5f - SMALL_MARGIN, 0.0f, -0.3f);
 			_CloseImage = UIManager.CopyEntity<UIImage>(_OkImage, "popup_close_image");
 			_CloseImage._Size = _CloseButton._Size;
 			_CloseImage._Texture = "popup_close";

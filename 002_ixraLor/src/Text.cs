@@ -83,12 +83,13 @@ namespace ixraLor
 						tempChar = commentPart;
 
 						// In comment mode, characters are skipped until '\n', and the next token
-						// starts after it.
+						// starts after it; a word just before the comment is flushed first.
 						for (int i2 = 0; i2 < tempChar.Length; ++i2)
 						{
 							if (c == tempChar[i2])
 							{
 								isComment = true;
+								AddToken(ref beginIndex, i, list, wholeText);
 								break;
 							}
 						}

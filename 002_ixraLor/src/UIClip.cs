@@ -189,10 +189,10 @@ namespace ixraLor
 
                     if (_CurrentFrame._Next == null)
                     {
-                        // Unless the last segment's length equals the end frame's time, the clip
-                        // is set to the end of its last segment and applied once. _CurrentFrame is
-                        // then cleared, so the next update searches again.
-                        if (_Duration != EndFrame._Time)
+                        // A clip that ends before the animation does is set to the end of its
+                        // last segment and applied once. _CurrentFrame is then cleared, so the
+                        // next update searches again.
+                        if (EndFrame._Time != _linkedAnimation._Duration)
                         {
                             _CurrentFrame = EndFrame._Previous;
                             _ElapsedTime = _Duration;
@@ -203,8 +203,8 @@ namespace ixraLor
                             return;
                         }
 
-                        // A clip that ends before an Infinite animation holds its end, as Once
-                        // does, until the animation's own wrap restarts every clip.
+                        // At the animation's end an Infinite clip holds its end, as Once does,
+                        // until the animation's own wrap restarts every clip.
                         if (_linkedAnimation._WrapMode == UI_WRAP_MODE.Once || _linkedAnimation._WrapMode == UI_WRAP_MODE.Infinite)
                         {
                             _CurrentFrame = EndFrame._Previous;

@@ -275,7 +275,7 @@ public sealed class UIFilledSprite : UISprite
             
             if(_lastIsFillUp)
             {
-                vertices[i].x *= -1;
+                vertices[i].x = 2 * offset.x - vertices[i].x;
             }
         }
         

@@ -183,12 +183,16 @@ namespace ixraLor
 				if (original.Type == UI_TYPE.Board || newEntity.Type == UI_TYPE.Board) {
 					break;
 				}
+				// Round and image types share nothing below the board.
+				if ((original is UIRound) != (newEntity is UIRound)) {
+					break;
+				}
 				
 				if (original.Type == UI_TYPE.Round || original.Type == UI_TYPE.RoundImage) {
 					UIRound copiedRound = original as UIRound;
 					UIRound copiedNewRound = newEntity as UIRound;
 					copiedNewRound._Smoothness = copiedRound._Smoothness;
-					if (newEntity.Type == UI_TYPE.Round) {
+					if (original.Type == UI_TYPE.Round || newEntity.Type == UI_TYPE.Round) {
 						break;
 					}
 					

@@ -67,8 +67,14 @@ namespace ixraLor
 			Vector2 screenPosition = (Vector2)UIManager.GetMainCamera().WorldToScreenPoint(worldPosition);
 			if (_IsAutoAdjustPosition) {
 				// Dividing by the relative scale undoes the scaling that UpdatePosition applies,
-				// so the pin lands back on the same screen point.
-				screenPosition /= UIVariable._RelativeScale;
+				// per axis for a screen-based position, so the pin lands back on the same screen
+				// point.
+				if (_IsScreenBasePosition) {
+					screenPosition.x /= UIVariable._ScreenWidthRelativeScale;
+					screenPosition.y /= UIVariable._ScreenHeightRelativeScale;
+				} else {
+					screenPosition /= UIVariable._RelativeScale;
+				}
 			}
 			
 			float tempZ = _Position.z;

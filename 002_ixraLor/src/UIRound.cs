@@ -121,6 +121,8 @@ namespace ixraLor
 			gameObject.layer = LayerMask.NameToLayer ("UI");
 			
 			// Remove scaled mesh
+			if (_cachedScaledMesh)
+				DestroyImmediate (_cachedScaledMesh);
 			_cachedScaledMesh = null;
 		}
 		
@@ -260,6 +262,9 @@ namespace ixraLor
 		_lastSmoothness = _Smoothness;
 		
 		CreateMesh ();
+		// The new mesh has default vertex colours, so colour and alpha are applied again.
+		_dirty._IsDirtyColour = true;
+		_dirty._IsDirtyAlpha = true;
 		
 		return true;
 	}
@@ -280,7 +285,7 @@ namespace ixraLor
 		Vector3 adjustSize = GetOddAdjustedOffset ();
 		
 		// Calculate round points
-		meshVertices[1] = new Vector3 (0.0f, halfSize.y, 0.0f);
+		meshVertices[1] = new Vector3 (0.0f, halfSize.y, 0.0f) + adjustSize;
 		// Example: smoothness 8 gives 45 degrees, so vertex i sits at (i - 1) * 45 degrees
 		// clockwise from the top.
 		float deltaAngle = 360.0f / _lastSmoothness;

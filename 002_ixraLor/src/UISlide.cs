@@ -66,9 +66,8 @@ namespace ixraLor
 			else if (_force.y < -_ForceLimit)
 				_force.y = -_ForceLimit;
 			
-			// Negates both axes, not only x.
 			if (invertX)
-				_force *= -1.0f;
+				_force.x *= -1.0f;
 		}
 		
 		public void Update ()

@@ -190,14 +190,14 @@ namespace ixraLor {
 
 		protected virtual bool UpdateColour()
 		{
-			// Only RGB is compared here; alpha is handled by UpdateAlpha, which runs next and
-			// writes the final colour.
+			// Only RGB is compared here; the mesh keeps the result alpha, and UpdateAlpha, which
+			// runs next, writes it anew when alpha changes.
 			if(!_dirty._IsDirtyColour && _lastColour.r == _Colour.r && _lastColour.g == _Colour.g && _lastColour.b == _Colour.b) return false;
 			_dirty._IsDirtyColour = true;
 			_lastColour.r = _Colour.r;
 			_lastColour.g = _Colour.g;
 			_lastColour.b = _Colour.b;
-			_cachedTextMesh.color = _lastColour;
+			_cachedTextMesh.color = new Color(_lastColour.r, _lastColour.g, _lastColour.b, _resultAlpha);
 			return true;
 		}
 

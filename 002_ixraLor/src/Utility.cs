@@ -1,8 +1,8 @@
 /*
  * Checks whether the device is online by pinging. On phones it first checks Unity's reachability
  * flag and pings a fixed address. Elsewhere it resolves a host name through DNS and pings the
- * first address found. Either way it spins until the ping is done and reports online only when the
- * time exceeds MINIMAL_PING.
+ * first address found. Either way it waits, sleeping, until the ping is done or PING_TIMEOUT has
+ * passed, and reports online only when the time exceeds MINIMAL_PING.
  */
 using UnityEngine;
 using System.Net;
@@ -34,9 +34,12 @@ namespace ixraLor
 
 						UnityEngine.Ping ping = new UnityEngine.Ping(MiscConstant.PING_ADDRESS);
 
-						// buggy. deadlock possible.
-						while (false == ping.isDone)
+						// A ping with no answer within PING_TIMEOUT ms is given up, and its time of -1
+						// reads as offline.
+						System.DateTime deadline = System.DateTime.Now.AddMilliseconds(MiscConstant.PING_TIMEOUT);
+						while (false == ping.isDone && System.DateTime.Now < deadline)
 						{
+							System.Threading.Thread.Sleep(1);
 						}
 
 						// A round trip of MINIMAL_PING or less counts as offline.
@@ -66,9 +69,10 @@ namespace ixraLor
 						{
 							UnityEngine.Ping ping = new UnityEngine.Ping(hostEntry.AddressList[0].ToString());
 
-							while (false == ping.isDone)
+							System.DateTime deadline = System.DateTime.Now.AddMilliseconds(MiscConstant.PING_TIMEOUT);
+							while (false == ping.isDone && System.DateTime.Now < deadline)
 							{
-
+								System.Threading.Thread.Sleep(1);
 							}
 
 							if (ping.time > MiscConstant.MINIMAL_PING)

@@ -41,7 +41,8 @@ namespace ixraLor
 		
 		/// <summary>
 		/// Idempotent: does nothing when there is no main camera or a shake component already
-		/// exists, and reuses one already on the camera before adding a new one.
+		/// exists, and reuses one already on the camera, loading its settings, before adding a new
+		/// one.
 		/// </summary>
 		public static void Initialise()
 		{
@@ -53,9 +54,8 @@ namespace ixraLor
 			GameObject go = Camera.main.gameObject;
 			
 			_wiggler = go.GetComponent<Wiggler>();
-			if(_wiggler)
-				return;
-			_wiggler = go.AddComponent<Wiggler>();
+			if(!_wiggler)
+				_wiggler = go.AddComponent<Wiggler>();
 			_wiggler.Create();
 		}
 		
@@ -67,6 +67,9 @@ namespace ixraLor
 		{
 			Initialise();
 			
+			// Without a main camera there is nothing to shake.
+			if(!_wiggler)
+				return;
 			if(wiggleIndex == -1)
 				return;
 			if(!_wiggler._Settings.ContainsKey(wiggleIndex))

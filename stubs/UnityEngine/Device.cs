@@ -60,7 +60,7 @@ namespace UnityEngine
 			{
 				if (touchCount == 0) return new Touch[0];
 				TouchPhase phase = !_wasDown ? TouchPhase.Began : !_down ? TouchPhase.Ended : _position != _lastPosition ? TouchPhase.Moved : TouchPhase.Stationary;
-				return new[] { new Touch { position = _position, deltaPosition = _wasDown ? _position - _lastPosition : Vector2.zero, phase = phase } };
+				return new[] { new Touch { fingerId = Host.FingerId, position = _position, deltaPosition = _wasDown ? _position - _lastPosition : Vector2.zero, phase = phase } };
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace UnityEngine
 	public sealed class Ping
 	{
 		public Ping(string address) { time = Host.Online ? Host.PingTime : -1; }
-		public bool isDone { get { return true; } }
+		public bool isDone { get { return !Host.Online || Host.PingTime >= 0; } }
 		public int time { get; private set; }
 	}
 

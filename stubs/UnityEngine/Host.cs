@@ -42,6 +42,7 @@ namespace UnityStandIn
 			Dpi = 320;
 			Online = true;
 			PingTime = 40;
+			FingerId = 0;
 			PrefsFile = null;
 			ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
 			Printed.Clear();
@@ -51,9 +52,11 @@ namespace UnityStandIn
 		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.Android;
 		public static SystemLanguage Language { get; set; } = SystemLanguage.English;
 		public static float Dpi { get; set; } = 320;
-		/// <summary>Network up (with PingTime as the round trip in ms) or down.</summary>
+		/// <summary>Network up (with PingTime as the round trip in ms; below 0, a ping that never answers) or down.</summary>
 		public static bool Online { get; set; } = true;
 		public static int PingTime { get; set; } = 40;
+		/// <summary>The finger id the phone's one touch reports (1 when a second finger stays after the first lifts).</summary>
+		public static int FingerId { get; set; }
 		/// <summary>Where PlayerPrefs live; setting it loads the file when it exists; null keeps them in memory.</summary>
 		public static string PrefsFile { get { return _prefsFile; } set { _prefsFile = value; PlayerPrefs.Load(value); } }
 		static string _prefsFile;

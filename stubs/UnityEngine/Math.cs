@@ -186,6 +186,7 @@ namespace UnityEngine
 		public static float Sin(float f) { return (float)System.Math.Sin(f); }
 		public static float Cos(float f) { return (float)System.Math.Cos(f); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static float Round(float f) { return (float)System.Math.Round(f, MidpointRounding.ToEven); }
 		public static int RoundToInt(float f) { return (int)System.Math.Round(f, MidpointRounding.ToEven); }
