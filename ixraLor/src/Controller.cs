@@ -10,12 +10,12 @@ namespace ixraLor
         /// The five slots are indexed 0 to 4 by finger id on touch devices and by mouse button
         /// elsewhere; every public index outside that range is rejected.
         /// </summary>
-        static ControllerState[] _touchStates = new ControllerState[ 5 ] ;
+        static ControllerState[] _touchStates = new ControllerState[ MiscConstant.TOUCH_INDEX_LIMIT ] ;
 
-        static Vector2[] _previousTouchPoints = new Vector2[ 5 ] ;
-        static Vector2[] _currentTouchPoints  = new Vector2[ 5 ] ;
+        static Vector2[] _previousTouchPoints = new Vector2[ MiscConstant.TOUCH_INDEX_LIMIT ] ;
+        static Vector2[] _currentTouchPoints  = new Vector2[ MiscConstant.TOUCH_INDEX_LIMIT ] ;
 
-        static float[] _touchMovingDistances = new float[ 5 ] ;
+        static float[] _touchMovingDistances = new float[ MiscConstant.TOUCH_INDEX_LIMIT ] ;
 
         static ControllerState _keyState = ControllerState.None ;
 
@@ -88,7 +88,7 @@ namespace ixraLor
 
                 default:
                     // This repeats the range check made at the top, so it never returns here.
-                    if( index > 4 ) return false ;
+                    if( index > MiscConstant.MOUSE_BUTTON_INDEX_LIMIT ) return false ;
 
                     if( Input.GetMouseButtonDown( index ) )
                     {
@@ -129,7 +129,7 @@ namespace ixraLor
         {
             if( _IsIgnore ) return ;
 
-            for( int i = 0; i < 5; ++i )
+            for( int i = 0; i < MiscConstant.TOUCH_INDEX_LIMIT; ++i )
             {
                 GetTouchControl( i ) ;
             }
@@ -174,7 +174,7 @@ namespace ixraLor
                 return true ;
 
                 default:
-                    if( index > 4 ) return false ;
+                    if( index > MiscConstant.MOUSE_BUTTON_INDEX_LIMIT ) return false ;
 
                     if( Input.GetMouseButtonDown( index ) )
                     {
@@ -199,7 +199,7 @@ namespace ixraLor
         {
             if( _IsIgnore ) return ;
 
-            for( int i = 0; i < 5; ++i )
+            for( int i = 0; i < MiscConstant.TOUCH_INDEX_LIMIT; ++i )
             {
                 GetTouchDownUp( i ) ;
             }
@@ -245,7 +245,7 @@ namespace ixraLor
                     }
 
                 default:
-                    if( index > 4 ) return false ;
+                    if( index > MiscConstant.MOUSE_BUTTON_INDEX_LIMIT ) return false ;
 
                     if( !Input.GetMouseButton( index ) ) return false ;
 
@@ -265,7 +265,7 @@ namespace ixraLor
         {
             if( _IsIgnore ) return ;
 
-            for( int i = 0; i < 5; ++i )
+            for( int i = 0; i < MiscConstant.TOUCH_INDEX_LIMIT; ++i )
             {
                 GetTouchHoldMove( i ) ;
             }
@@ -299,7 +299,7 @@ namespace ixraLor
                 return true ;
 
                 default:
-                    if( index > 4 ) return false ;
+                    if( index > MiscConstant.MOUSE_BUTTON_INDEX_LIMIT ) return false ;
 
                     if( !Input.GetMouseButtonDown( index ) ) return false ;
 
@@ -314,7 +314,7 @@ namespace ixraLor
         {
             if( _IsIgnore ) return ;
 
-            for( int i = 0; i < 5; ++i )
+            for( int i = 0; i < MiscConstant.TOUCH_INDEX_LIMIT; ++i )
             {
                 GetTouchDown( i ) ;
             }
@@ -350,7 +350,7 @@ namespace ixraLor
                     return false ;
 
                 default:
-                    if( index > 4 ) return false ;
+                    if( index > MiscConstant.MOUSE_BUTTON_INDEX_LIMIT ) return false ;
 
                     if( !Input.GetMouseButton( index ) ) return false ;
 
@@ -363,7 +363,7 @@ namespace ixraLor
         {
             if( _IsIgnore ) return ;
 
-            for( int i = 0; i < 5; ++i )
+            for( int i = 0; i < MiscConstant.TOUCH_INDEX_LIMIT; ++i )
             {
                 GetTouchHold( i ) ;
             }
@@ -397,7 +397,7 @@ namespace ixraLor
                     return false ;
 
                 default:
-                    if( index > 4 ) return false ;
+                    if( index > MiscConstant.MOUSE_BUTTON_INDEX_LIMIT ) return false ;
 
                     if( !Input.GetMouseButton( index ) ) return false ;
 
@@ -410,7 +410,7 @@ namespace ixraLor
         {
             if( _IsIgnore ) return ;
 
-            for( int i = 0; i < 5; ++i )
+            for( int i = 0; i < MiscConstant.TOUCH_INDEX_LIMIT; ++i )
             {
                 GetTouchMove( i ) ;
             }
@@ -443,7 +443,7 @@ namespace ixraLor
                     return false ;
 
                 default:
-                    if( index > 4 ) return false ;
+                    if( index > MiscConstant.MOUSE_BUTTON_INDEX_LIMIT ) return false ;
 
                     if( Input.GetMouseButtonUp( index ) )
                     {
@@ -460,7 +460,7 @@ namespace ixraLor
         {
             if( _IsIgnore ) return ;
 
-            for( int i = 0; i < 5; ++i )
+            for( int i = 0; i < MiscConstant.TOUCH_INDEX_LIMIT; ++i )
             {
                 GetTouchUp( i ) ;
             }
@@ -502,7 +502,7 @@ namespace ixraLor
         {
             if( _IsIgnore ) return ;
 
-            for( int i = 0; i < 5; ++i )
+            for( int i = 0; i < MiscConstant.TOUCH_INDEX_LIMIT; ++i )
             {
                 GetTouchPoint( i ) ;
             }
@@ -645,7 +645,7 @@ namespace ixraLor
 
             // A pointer counts as moving once its total path since the press passes 15 pixels;
             // three 6-pixel steps give 18 and turn Hold into Move.
-            if( _touchMovingDistances[ index ] > 15 )
+            if( _touchMovingDistances[ index ] > MiscConstant.HOLD_DEAD_ZONE )
             {
                 return true ;
             }

@@ -249,7 +249,7 @@ namespace ixraLor {
 			if ( _playTimer<0.0f ) { return; }
 			if ( EMITTER_PLAY_TYPE.Infinity!=_EmitterPlayType && _playTimer-Time.deltaTime*EffectVariable.PlaySpeed>=_EmissionDuration ) { return; }
 			// Intervals below 0.02 are raised to 0.02 so the while loop below always ends.
-			if ( _EmissionInterval<0.02f ) { _EmissionInterval = 0.02f; }
+			if ( _EmissionInterval<EffectConstant.EMIT_INTERVAL_MINIMUM ) { _EmissionInterval = EffectConstant.EMIT_INTERVAL_MINIMUM; }
 			_EmissionTimer += Time.deltaTime * EffectVariable.PlaySpeed;
 			// Catches up on missed intervals: with interval 0.25 and 0.6 seconds gained, two
 			// bursts are emitted and 0.1 carries over.

@@ -292,7 +292,7 @@ namespace ixraLor
 			_OkText = UIManager.CreateEntity<UIShadowText>(_OkButton, "popup_ok_text");
 			_OkText._Position = new Vector3(0.0f, 0.0f, -0.1f);
 			_OkText._Size.x = 40.0f;
-			_OkText._Text = Locale.GetString(10000);
+			_OkText._Text = Locale.GetString(MiscVariable._OkTextIndex);
 
 			_CancleButton = UIManager.CopyEntity<UIBoard>(_OkButton, "popup_cancle_button");
 			// This mirrors the OK x set in SetPopup. Example: if _DefaultScreenWidth were 1000,
@@ -302,7 +302,7 @@ namespace ixraLor
 			_CancleImage._SpriteIndex = 1;
 			_CancleImage.SetParent(_CancleButton);
 			_CancleText = UIManager.CopyEntity<UIShadowText>(_OkText, "popup_cancle_text");
-			_CancleText._Text = Locale.GetString(10001);
+			_CancleText._Text = Locale.GetString(MiscVariable._CancleTextIndex);
 			_CancleText.SetParent(_CancleButton);
 
 			_CloseButton = UIManager.CopyEntity<UIImage>(_OkButton, "popup_close_button");

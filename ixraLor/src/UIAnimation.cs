@@ -215,8 +215,8 @@ namespace ixraLor
 			if(_lastPlayingSpeed == _PlayingSpeed)
 				return;
 
-			if(_PlayingSpeed < 0.01f)
-				_PlayingSpeed = 0.01f;
+			if(_PlayingSpeed < UIConstant.ANIMATION_PLAYBACK_MINIMUM_SPEED)
+				_PlayingSpeed = UIConstant.ANIMATION_PLAYBACK_MINIMUM_SPEED;
 			
 			_lastPlayingSpeed = _PlayingSpeed;
 		}
