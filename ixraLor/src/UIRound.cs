@@ -282,10 +282,10 @@ namespace ixraLor
 		Vector3[] meshVertices = mesh.vertices;
 		// Example: size 100 x 50 with 0.01 units per pixel gives a half size of 0.5 x 0.25.
 		Vector3 halfSize = size * UIVariable._ScreenPerUnit * 0.5f;
-		Vector3 adjustSize = GetOddAdjustedOffset ();
+		Vector3 offset = GetOddAdjustedOffset ();
 		
 		// Calculate round points
-		meshVertices[1] = new Vector3 (0.0f, halfSize.y, 0.0f) + adjustSize;
+		meshVertices[1] = new Vector3 (0.0f, halfSize.y, 0.0f) + offset;
 		// Example: smoothness 8 gives 45 degrees, so vertex i sits at (i - 1) * 45 degrees
 		// clockwise from the top.
 		float deltaAngle = 360.0f / _lastSmoothness;
@@ -294,7 +294,7 @@ namespace ixraLor
 		for (int i = 2; i < vertexCount; ++i)
 		{
 			realAngle = deltaAngle * (i - 1) * Mathf.Deg2Rad;
-			meshVertices[i] = new Vector3 (Mathf.Sin (realAngle) * halfSize.x, Mathf.Cos (realAngle) * halfSize.y, 0.0f) + adjustSize;
+			meshVertices[i] = new Vector3 (Mathf.Sin (realAngle) * halfSize.x, Mathf.Cos (realAngle) * halfSize.y, 0.0f) + offset;
 		}
 		
 		// Update data

@@ -59,16 +59,15 @@ namespace ixraLor
 			_cachedShadowTextMesh.anchor = TextAnchor.MiddleCenter;
 			_cachedShadowTextMesh.alignment = TextAlignment.Left;
 			_cachedShadowTextMesh.lineSpacing = UIVariable._DefaultLineSpacing;
-			// Hard-coded, so it must match the main text's character size or the shadow will not
-			// line up.
-			_cachedShadowTextMesh.characterSize = 0.0176f;
+			// It must match the main text's character size or the shadow will not line up.
+			_cachedShadowTextMesh.characterSize = UIConstant.CHARACTER_SIZE;
 			_cachedShadowTextMesh.font = Resources.Load(UIVariable._FontPath) as Font;
 
 			// 5. Fix font for render queue issue
 			Material material = _cachedShadowTextMesh.font.material;	// WARRING : Edit this font material will change all same group uiImage
 			// The material is shared through the font asset, so this render queue applies to every
 			// user of the font, the main text included.
-			material.renderQueue = 4000;
+			material.renderQueue = UIConstant.DEFAULT_RENDER_QUEUE;
 
 			// 6. Update layer
 			MeshRenderer shadowRenderer = childNode.GetComponent <MeshRenderer>();
@@ -198,7 +197,7 @@ namespace ixraLor
 			// offset is turned into units.
 			Vector3 realPosition = (_scaledShadowPosition + _pixelPivot) * UIVariable._ScreenPerUnit;
 			// Pushed 0.005 further along z so the shadow sits behind the text.
-			realPosition.z = _lastShadowPosition.z + 0.005f;
+			realPosition.z = _lastShadowPosition.z + UIConstant.DEFAULT_SHADOW_TEXT_DEPTH;
 			_cachedShadowTransform.localPosition = realPosition;
 
 			return true;

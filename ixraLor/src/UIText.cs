@@ -42,14 +42,14 @@ namespace ixraLor {
 			_cachedTextMesh.anchor = TextAnchor.MiddleCenter;
 			_cachedTextMesh.alignment = TextAlignment.Left;
 			_cachedTextMesh.lineSpacing = UIVariable._DefaultLineSpacing;
-			_cachedTextMesh.characterSize = 0.0176f; 
+			_cachedTextMesh.characterSize = UIConstant.CHARACTER_SIZE; 
 			_cachedTextMesh.font = Resources.Load(UIVariable._FontPath) as Font;
 			_cachedTextMesh.hideFlags = HideFlags.HideInInspector;
 
 			// The font's own material is changed and shared, so the render queue and filter mode
 			// apply to every label using this font.
 			_cachedMaterial = _cachedTextMesh.font.material;
-			_cachedMaterial.renderQueue = 4000;
+			_cachedMaterial.renderQueue = UIConstant.DEFAULT_RENDER_QUEUE;
 			_cachedMaterial.mainTexture.filterMode = FilterMode.Bilinear;
 			_cachedRenderer = gameObject.GetComponent<MeshRenderer>();
 			_cachedRenderer.sharedMaterial = _cachedMaterial;
@@ -375,7 +375,7 @@ namespace ixraLor {
 		/// </summary>
 		private string RemoveTag (string token) {
 			char tokenChar = default(char);
-			int tokenLength = 0;
+			int tagEndIndex = 0;
 			int tagLength = 0;
 			bool isRemoving = false;
 			List<int> indexLength = new List<int>();
@@ -386,7 +386,7 @@ namespace ixraLor {
 
 				//>
 				if(tokenChar == '>') {
-					tokenLength = tokenIndex;
+					tagEndIndex = tokenIndex;
 					tagLength = 0;
 					isRemoving = true;
 
@@ -395,7 +395,7 @@ namespace ixraLor {
 					// tagLength counts the characters between the '>' and this '<'. The start is
 					// therefore the index of '>' minus that count, and the length adds one for the
 					// '<' itself.
-					indexLength.Add(tokenLength - tagLength);
+					indexLength.Add(tagEndIndex - tagLength);
 					indexLength.Add(tagLength + 1);
 					isRemoving = false;
 				}
@@ -411,9 +411,9 @@ namespace ixraLor {
 
 		protected override void OnDrawGizmos () {
 			//pivot
-			Vector3 finalScale = renderer.bounds.size;
+			Vector3 frameSize = renderer.bounds.size;
 			Vector3 finalPosition = _cachedTransform.position;
-			Vector3 invertPivot = Math.Multiply(_pixelPivot, finalScale);
+			Vector3 invertPivot = Math.Multiply(_pixelPivot, frameSize);
 			Gizmos.DrawIcon(finalPosition - invertPivot, "ixraLor/text.png", false);
 
 			// The wrap-width guide line is drawn only when wrapping is on. The fields below are
@@ -456,12 +456,12 @@ namespace ixraLor {
 					break;
 			}
 
-			Vector3 temp = Vector3.up * finalScale.y * 0.5f;
+			Vector3 halfHeight = Vector3.up * frameSize.y * 0.5f;
 			// The line is offset to the wrapped box's edge on the side away from the pivot. It
 			// uses the same width scaling as the wrap pass, times the font size.
-			Vector3 temp2 = Vector3.right * _pixelPivot.x * _scaledWordwrapWidth * UIVariable._ScreenPerUnit * _scaledSize.x * 100.0f;
+			Vector3 wordwrapToHere = Vector3.right * _pixelPivot.x * _scaledWordwrapWidth * UIVariable._ScreenPerUnit * _scaledSize.x * 100.0f;
 			Gizmos.color = new Color(0.9f, 0.65f, 0.7f, 1.0f);
-			Gizmos.DrawLine (finalPosition + invertPivot + temp + temp2, finalPosition + invertPivot + -temp + temp2);
+			Gizmos.DrawLine (finalPosition + invertPivot + halfHeight + wordwrapToHere, finalPosition + invertPivot + -halfHeight + wordwrapToHere);
 		}
 	}
 }
