@@ -43,9 +43,7 @@ namespace ixraLor
 		/// </summary>
 		public static void EnableScripts(string gameObjectName, bool enable)
 		{
-			GameObject gameObject = GameObject.Find(gameObjectName);
-
-			EnableScripts(gameObject, enable);
+			EnableScripts(GameObject.Find(gameObjectName), enable);
 		}
 	}
 }

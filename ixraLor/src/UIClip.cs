@@ -143,13 +143,11 @@ namespace ixraLor
 		/// </summary>
 		public UIFrame GetFrame(float time)
 		{
-			UIFrame foundFrame = _frames.Find(
+			return _frames.Find(
 			delegate (ixraLor.UIFrame frame)
 			{
 				return frame._Time == time;
 			});
-
-			return foundFrame;
 		}
 
 		public void UpdateClip()

@@ -201,8 +201,7 @@ namespace ixraLor
 
             // This rejects animations that were never added, so the current animation always comes
             // from the list.
-            bool isFound = _uiAnimations.Contains(uiAnimation);
-            if (isFound == false)
+            if (_uiAnimations.Contains(uiAnimation) == false)
                 return;
 
             _currentUIAnimation = uiAnimation;

@@ -101,7 +101,7 @@ namespace ixraLor
 			if (parent != null) {
 				// A pin always takes its parent's pivot; any other type takes it only when the
 				// parent has _IsInheritPivot set.
-				if (newEntity.Type == UI_TYPE.Pin || newEntity.Type != UI_TYPE.Pin && parent._IsInheritPivot) {
+				if (newEntity.Type == UI_TYPE.Pin || parent._IsInheritPivot) {
 					newEntity._Pivot = parent._Pivot;
 				}
 			}
@@ -292,11 +292,9 @@ namespace ixraLor
 		{
 			Initialise();
 			
-			UIEntity findEntity = _childEntities.Find((entity) => {
+			return _childEntities.Find((entity) => {
 				return entity.name == name;
 			});
-			
-			return findEntity;
 		}
 		
 		public static UIAnimation CreateUIAnimation(UIPin linkingEntity, string name)
@@ -341,9 +339,8 @@ namespace ixraLor
 			
 			RaycastHit hitInfo = new RaycastHit();
 			Ray touchPointToRay = _cachedUICamera.ScreenPointToRay(Controller.GetTouchPoint(touchIndex));
-			int layerer = 1 << LayerMask.NameToLayer("UI Button");
-			bool collideInfo = Physics.Raycast(touchPointToRay, out hitInfo, 20.0f, layerer);
-			if (!collideInfo) {
+			int layerMask = 1 << LayerMask.NameToLayer("UI Button");
+			if (!Physics.Raycast(touchPointToRay, out hitInfo, 20.0f, layerMask)) {
 				ResetButtonTouch(touchIndex);
 				return false;
 			}
@@ -463,8 +460,7 @@ namespace ixraLor
 		
 		/// <summary>
 		/// Sizes are scaled the same way positions are, by the screen-based or relative scale, so
-		/// the test matches what is drawn. The names are swapped: minPoint holds the upper-right
-		/// corner and maxPoint the lower-left one. Points on the edge count as outside.
+		/// the test matches what is drawn. Points on the edge count as outside.
 		/// </summary>
 		public static bool CheckEntityInside(UIBoard entity, Vector2 point)
 		{
@@ -482,9 +478,9 @@ namespace ixraLor
 			} else {
 				entitySize *= UIVariable._RelativeScale;
 			}
-			Vector2 minPoint = entityPosition + (entitySize * 0.5f);
-			Vector2 maxPoint = entityPosition + (entitySize * -0.5f);
-			if (point.x > maxPoint.x && point.x < minPoint.x && point.y > maxPoint.y && point.y < minPoint.y) {
+			Vector2 maxPoint = entityPosition + (entitySize * 0.5f);
+			Vector2 minPoint = entityPosition + (entitySize * -0.5f);
+			if (point.x > minPoint.x && point.x < maxPoint.x && point.y > minPoint.y && point.y < maxPoint.y) {
 				return true;
 			} else {
 				return false;
@@ -503,9 +499,7 @@ namespace ixraLor
 			// The viewport point always comes from the UI camera; only the ray is cast from the
 			// chosen camera, which turns a UI position into a ray through the main view.
 			Vector3 viewportPosition = _cachedUICamera.WorldToViewportPoint(entity.CachedTransform.position);
-			Ray entityPositionToRay = cachedCamera.ViewportPointToRay(viewportPosition);
-			
-			return entityPositionToRay;
+			return cachedCamera.ViewportPointToRay(viewportPosition);
 		}
 		
 		/// <summary>
@@ -522,8 +516,7 @@ namespace ixraLor
 				shaderName += "_alpha";
 			}
 			
-			Material resultMat = Loader.LoadMaterial(shaderName, string.Format("ui/{0}", name));
-			return resultMat;
+			return Loader.LoadMaterial(shaderName, string.Format("ui/{0}", name));
 		}
 		
 		public static Color GetUICameraBackgroundColour()
@@ -569,10 +562,10 @@ namespace ixraLor
 			
 			_childEntities.Clear();
 			
-			_touchedButton 			= new UIEntity[5];
-			_uppedButton 			= new UIEntity[5];
-			_downedButton 			= new UIEntity[5];
-			_previousDownedButton 	= new UIEntity[5];
+			_touchedButton 			= new UIEntity[MiscConstant.TOUCH_INDEX_LIMIT];
+			_uppedButton 			= new UIEntity[MiscConstant.TOUCH_INDEX_LIMIT];
+			_downedButton 			= new UIEntity[MiscConstant.TOUCH_INDEX_LIMIT];
+			_previousDownedButton 	= new UIEntity[MiscConstant.TOUCH_INDEX_LIMIT];
 			
 			_cachedMainCamera 		= null;
 			_cachedUICamera 		= null;
@@ -621,17 +614,14 @@ namespace ixraLor
 			// limited by culling mask to the two UI layers.
 			_cachedTransform.position = new Vector3(0.0f, 1000.0f, 0.0f);
 			
-			int layerer = 0;
-			layerer = 1 << LayerMask.NameToLayer("UI");
-			// The & 0x1f keeps the shift count from 0 to 31, so the bit always fits in a 32-bit
-			// mask.
-			layerer |= 1 << (LayerMask.NameToLayer("UI Button") & 0x1f);
+			int layerMask = 1 << LayerMask.NameToLayer("UI");
+			layerMask |= 1 << LayerMask.NameToLayer("UI Button");
 			
 			GameObject cameraObject = new GameObject("ui_camera");
 			cameraObject.transform.parent = _cachedTransform;
 			cameraObject.transform.localPosition = new Vector3(0.0f, 0.0f, -10.0f);
 			_cachedUICamera = cameraObject.AddComponent<Camera>();
-			_cachedUICamera.cullingMask = layerer;
+			_cachedUICamera.cullingMask = layerMask;
 			_cachedUICamera.orthographic = true;
 			_cachedUICamera.orthographicSize = 1.0f;
 			_cachedUICamera.nearClipPlane = -1.0f;
@@ -717,7 +707,7 @@ namespace ixraLor
 			Gizmos.DrawLine(focusPosition + (unitPerScreen * crossWidth * cameraWidth), focusPosition + -(unitPerScreen * crossWidth * cameraWidth));
 			Gizmos.DrawLine(focusPosition + -(rightForBillboard * crossWidth), focusPosition + (rightForBillboard * crossWidth));
 			
-			Gizmos.color = UIConstant.SAFE_AREAS_LINE_COLOUR * 1.5f * 1.0f;
+			Gizmos.color = UIConstant.SAFE_AREAS_LINE_COLOUR * 1.5f;
 			if (cameraWidth > cameraHeight) {
 				Gizmos.DrawIcon(topCenter + -widthOffset, "ixraLor/16_9.png", false);
 				Gizmos.DrawIcon(topCenter + -widthOffset1_3, "ixraLor/4_3.png", false);
