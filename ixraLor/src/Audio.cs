@@ -68,8 +68,8 @@ namespace ixraLor
 
             // A missing key reads as 1, so sound starts on until the player turns it off; any
             // nonzero value counts as on.
-            _isTurnUpMusic  = CryptoPlayerPrefs.GetInt( "system_turn_up_music", 1 ) == 0 ? false : true ;
-            _isTurnUpEffect = CryptoPlayerPrefs.GetInt( "system_turn_up_effect", 1 ) == 0 ? false : true ;
+            _isTurnUpMusic  = CryptoPlayerPrefs.GetInt( "system_turn_up_music", 1 ) != 0 ;
+            _isTurnUpEffect = CryptoPlayerPrefs.GetInt( "system_turn_up_effect", 1 ) != 0 ;
         }
 
         public static void ChangeMusic( int key, bool isUseTurnPitch )
@@ -211,10 +211,10 @@ namespace ixraLor
 
             // The config is a flat token list of records "m key clip volume" and "e key clip
             // volume"; any other token is skipped one at a time.
-            string l = Loader.LoadText( "audio" ) ;
-            if( l == null ) return ;
+            string text = Loader.LoadText( "audio" ) ;
+            if( text == null ) return ;
 
-            string[] tokens = Text.GetTokens( l ) ;
+            string[] tokens = Text.GetTokens( text ) ;
 
             // A bad number or a repeated key aborts the rest of the list. Entries added before the
             // error stay, and a short last record throws an index error, which is not caught here.
@@ -261,7 +261,7 @@ namespace ixraLor
                 Debug.LogError( argumentException.Message ) ;
             }
 
-            l      = null ;
+            text   = null ;
             tokens = null ;
         }
 

@@ -24,7 +24,7 @@ namespace ixraLor {
 		/// <summary>
 		/// The maximum count of particles.
 		/// </summary>
-		private const int _particleMaxCount = 500;
+		private const int _particleMaxCount = EffectConstant.EFFECT_LIMIT;
 		/// <summary>
 		/// The particles.
 		/// </summary>
@@ -56,7 +56,7 @@ namespace ixraLor {
 			if ( _effectManager ) { return; }
 			
 			_managerObject = new GameObject( "effect_manager" );
-			_effectManager = _managerObject.AddComponent<EffectManager>() as EffectManager;
+			_effectManager = _managerObject.AddComponent<EffectManager>();
 			_effectManager.Create();
 			
 			// Falls back to creating a tagged camera so billboarding always has a target.
@@ -138,7 +138,7 @@ namespace ixraLor {
 			particleObject.transform.parent = _effectManager.transform;
 			// Hidden in the hierarchy so 500 pooled objects do not clutter the editor.
 			particleObject.hideFlags = HideFlags.HideInHierarchy;
-			EffectParticle particleEffect = particleObject.AddComponent<EffectParticle>() as EffectParticle;
+			EffectParticle particleEffect = particleObject.AddComponent<EffectParticle>();
 			particleEffect.hideFlags = HideFlags.HideInInspector;
 			particleEffect.Initialise();
 			return particleEffect;

@@ -138,13 +138,13 @@ namespace ixraLor {
 			_cachedTransform = this.transform;
 			
 			// Create Meshfilter and Mesh
-			MeshFilter meshFilter = this.gameObject.AddComponent<MeshFilter>() as MeshFilter;
+			MeshFilter meshFilter = this.gameObject.AddComponent<MeshFilter>();
 			// Each particle owns its own mesh, so writing vertices, UVs and colours affects only
 			// this quad.
 			meshFilter.sharedMesh = _cachedMesh = Geometry.CreateRectangle( Vector2.one );
 			
 			// Create MeshRenderer and Material.
-			_cachedMeshRenderer = this.gameObject.AddComponent<MeshRenderer>() as MeshRenderer;
+			_cachedMeshRenderer = this.gameObject.AddComponent<MeshRenderer>();
 			_cachedMeshRenderer.sharedMaterial = Loader.LoadMaterial( "effect", _Texture );
 
 			// Set Active False
@@ -164,7 +164,7 @@ namespace ixraLor {
 				_cachedMeshRenderer.sharedMaterial = Loader.LoadMaterial( "effect", _Texture );
 			}
 			// 3000 is Unity's Transparent queue; the offset orders effects within it.
-			_cachedMeshRenderer.sharedMaterial.renderQueue = 3000+_RenderQueueOffset;
+			_cachedMeshRenderer.sharedMaterial.renderQueue = EffectConstant.EFFECT_BASE_RENDER_QUEUE+_RenderQueueOffset;
 			
 			// Clamping Setup
 			if ( _SpriteTileSize.x<1.0f ) { _SpriteTileSize.x = 1.0f; }
@@ -303,7 +303,7 @@ namespace ixraLor {
 			index.y = _spriteIndex/(int)_SpriteTileSize.x;
 			index.x = _spriteIndex - index.y*(int)_SpriteTileSize.x;
 			
-			Vector2 uvUnit = (Vector2)Math.Divide( 1.0f, _SpriteTileSize );
+			Vector2 uvUnit = Math.Divide( 1.0f, _SpriteTileSize );
 			// V offset is negative because rows go down from the top edge of the texture (v = 1).
 			Vector2 offset = new Vector2( uvUnit.x*index.x, -uvUnit.y*index.y );
 			

@@ -153,13 +153,13 @@ namespace ixraLor
 			
 			// A missing settings file leaves the table empty, so every later MakeWiggle call does
 			// nothing.
-			string temp = Loader.LoadText("wiggle");
+			string text = Loader.LoadText("wiggle");
 			
-			if(temp == null)
+			if(text == null)
 				return;
 			
 			// index, type, vertical, horizontal, duration, frenquancy,
-			string[] tokens = Text.GetTokens(temp);
+			string[] tokens = Text.GetTokens(text);
 			
 			try
 			{
@@ -188,7 +188,7 @@ namespace ixraLor
 			{
 				Debug.LogError(argumentException.Message);
 			}
-			temp = null;
+			text = null;
 		}
 		
 		private void FixedUpdate()
