@@ -995,7 +995,7 @@ public class GameScene : MonoBehaviour
             switch (_gameType)
             {
                 case GameType.OneWay:
-                    ResetIndicator(UnityEngine.Random.Range(0, 2) == 0 ? true : false);
+                    ResetIndicator(UnityEngine.Random.Range(0, 2) == 0);
                     break;
                 case GameType.TwoWay:
                     ResetIndicator(true);
@@ -1030,10 +1030,10 @@ public class GameScene : MonoBehaviour
         UIManager.CheckButtonTouch(0);
         if (Controller.GetTouchState(0) == ControllerState.Down)
         {
-            UIEntity entity1 = UIManager.GetDownedButton(0);
-            if (null != entity1)
+            UIEntity downedEntity = UIManager.GetDownedButton(0);
+            if (null != downedEntity)
             {
-                if (entity1 == _pauseButton)
+                if (downedEntity == _pauseButton)
                     Audio.PlayEffect((int)EffectSoundIndex.Down);
                 else
                     Audio.PlayEffect((int)EffectSoundIndex.Up, MiscVariable._EffectMasterVolume * 0.5f);
@@ -1179,13 +1179,13 @@ public class GameScene : MonoBehaviour
         float checkSlideDistance = Mathf.Abs(slideDistance);
         if (checkSlideDistance > _defaultSlidingDistance)
         {
-            CheckColourMatch(_selectBrick, slideDistance < 0 ? true : false);
+            CheckColourMatch(_selectBrick, slideDistance < 0);
         }
         else if (Mathf.Abs(releaseSlideDistance) > 7.5f)
         {
             if (checkSlideDistance > _minimalSlidingDistance)
             {
-                CheckColourMatch(_selectBrick, releaseSlideDistance < 0 ? true : false);
+                CheckColourMatch(_selectBrick, releaseSlideDistance < 0);
             }
             else
             {
@@ -1307,7 +1307,7 @@ public class GameScene : MonoBehaviour
         _leftIndicatorPosition = -(_leftIndicatorImage._Size.x);
         _rightIndicatorPosition = _rightIndicatorImage._Size.x;
 
-        ResetIndicator(UnityEngine.Random.Range(0, 2) == 0 ? true : false);
+        ResetIndicator(UnityEngine.Random.Range(0, 2) == 0);
     }
 
     /// <summary>
@@ -1444,12 +1444,12 @@ public class GameScene : MonoBehaviour
         UIManager.CheckButtonTouch(0);
         if (Controller.GetTouchState(0) == ControllerState.Down)
         {
-            UIEntity entity1 = UIManager.GetDownedButton(0);
-            if (null == entity1)
+            UIEntity downedEntity = UIManager.GetDownedButton(0);
+            if (null == downedEntity)
             {
                 return;
             }
-            else if(entity1 == _resumeButton && _time < 1)
+            else if(downedEntity == _resumeButton && _time < 1)
             {
                 Audio.PlayEffect((int)EffectSoundIndex.Up);
             }
@@ -1617,7 +1617,7 @@ public class GameScene : MonoBehaviour
             PushColourIndex(brick._UsingColourIndex);
 
             brick.Hold();
-            brick.Slide(UnityEngine.Random.Range(0, 2) == 0 ? true : false, PopColourIndex(), 0.2f);
+            brick.Slide(UnityEngine.Random.Range(0, 2) == 0, PopColourIndex(), 0.2f);
         }
     }
 
@@ -1989,7 +1989,7 @@ public class GameScene : MonoBehaviour
     {
         double currentRatio = (double)Screen.width / (double)Screen.height;
         double compareRatio = baseWidth / baseHeight;
-        return System.Math.Abs(currentRatio - compareRatio) < epsilon ? true : false;
+        return System.Math.Abs(currentRatio - compareRatio) < epsilon;
     }
 
     /// <summary>
@@ -2029,8 +2029,7 @@ public class GameScene : MonoBehaviour
         // Screen size changes recompute the layout and reposition every brick.
         UIManager.ScreenSizeChangeCallback = ScreenSizeChangeCallBack;
 
-        SystemLanguage language = Locale.Language;
-        switch (language)
+        switch (Locale.Language)
         {
             case SystemLanguage.English:
                 UIVariable._FontPath = UIVariable._MainFontPath;
@@ -2105,8 +2104,7 @@ public class GameScene : MonoBehaviour
                                 _isLocalGame = false;
                         });
 
-                    AdmobPlug admobPlug = AdmobPlug.Get();
-                    admobPlug.RequestBanner();
+                    AdmobPlug.Get().RequestBanner();
                 }
                 break;
             case RuntimePlatform.IPhonePlayer:
@@ -2123,8 +2121,7 @@ public class GameScene : MonoBehaviour
                     GameCenterPlatform.ShowDefaultAchievementCompletionBanner(true);
 #pragma warning restore 0618 // Type System.Obsolete
 
-                    AdmobPlug admobPlug = AdmobPlug.Get();
-                    admobPlug.RequestBanner();
+                    AdmobPlug.Get().RequestBanner();
                 }
                 break;
         }
@@ -2459,7 +2456,7 @@ public class GameScene : MonoBehaviour
 
 
         UIImage sampleChangeImage = UIManager.CreateEntity<UIImage>(optionMenuPin, "sample_change_image");
-        sampleChangeImage._Position = new Vector3(-110, colorBlindSupportText._Position.y + -150);
+        sampleChangeImage._Position = new Vector3(-110, colorBlindSupportText._Position.y - 150);
         sampleChangeImage._Size = new Vector3(34, 115);
         sampleChangeImage._Texture = "up_down";
         sampleChangeImage._IsUseAlpha = true;
